@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public abstract class Bonus : MonoBehaviour
+{
+    /// <summary>
+    /// Shared by all bonus pickups.
+    /// </summary>
+    public int nPatternGroup;
+}

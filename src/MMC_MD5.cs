@@ -1,0 +1,3 @@
+public class MMC_MD5
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetViewPortRect : MonoBehaviour {
+
+	// Update is called once per frame
+	void Update ()
+	{
+		camera.pixelRect = PublicityManager.manager.GameCameraPixelRect();
+	}
+}
