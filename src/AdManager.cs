@@ -353,6 +353,7 @@ public class AdManager : MonoBehaviour
 
 		// premier appel de requête pour l'intersticielle
 		adIntersticiel.SendMessage("FetchNextAD", 0f, SendMessageOptions.DontRequireReceiver);
+		Invoke("PassIntersticielIfTimeOut", limitTimeForIntersticielXMLRetrieval);
 	}
 	
 	public void LoadNextLevel()

@@ -44,7 +44,7 @@ public class AdVip : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		
+		AdVipRequest();
 	}
 	
 	// Update is called once per frame

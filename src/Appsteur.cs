@@ -25,7 +25,7 @@ public class Appsteur : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		
+		AppsteurRequest(false);
 	}
 	
 	// Update is called once per frame

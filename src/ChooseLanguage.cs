@@ -21,9 +21,8 @@ public class ChooseLanguage : MonoBehaviour {
 		
 		guiStyleChooseYourLanguage.font = FontManager.manager.fontBig;
 		
-		// Culture names such as "fr-FR" keep their region, so the comparison with "FR" matches
-		// only a bare language name.
-		preferredLang = CultureInfo.CurrentCulture.Name.ToUpper();
+		// Only the language part of the culture counts: "fr-FR" gives "FR".
+		preferredLang = CultureInfo.CurrentCulture.TwoLetterISOLanguageName.ToUpper();
 		
 		display = true;
 	}

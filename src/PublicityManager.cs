@@ -85,6 +85,8 @@ public class PublicityManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
+		if(cyclePublicity)
+			LoadNewPubElmts();
 	}
 	
 	// Update is called once per frame

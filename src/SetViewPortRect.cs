@@ -5,6 +5,6 @@ public class SetViewPortRect : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		camera.pixelRect = PublicityManager.manager.GameCameraPixelRect();
+		camera.pixelRect = Publicity.manager.GameCameraPixelRect();
 	}
 }

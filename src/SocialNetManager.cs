@@ -132,6 +132,20 @@ public class SocialNetManager : MonoBehaviour {
 		activateTwitter = false;
 		facebookUsername = string.Empty;	
 		imageMenuButtonOK = false;
+		
+		// Facebook events
+		SocialNetworkingManager.facebookLogin += facebookLogin;
+		SocialNetworkingManager.facebookLoginFailed += facebookLoginFailed;
+		SocialNetworkingManager.facebookReceivedUsername += facebookReceivedUsername;
+		SocialNetworkingManager.facebookUsernameRequestFailed += facebookReceivedUsernameFailed;
+		SocialNetworkingManager.facebookPost += facebookPost;
+		SocialNetworkingManager.facebookPostFailed += facebookPostFailed;
+		
+		// Instantiate the prefab
+		GameObject requestObject = Instantiate(activateSocialNetRequest) as GameObject;
+		requestObject.transform.parent = transform;
+		ActivateSocialNetRequest request = requestObject.GetComponent(typeof(ActivateSocialNetRequest)) as ActivateSocialNetRequest;
+		request.url = urlSocialNetAccessRequest + stringParametersAccessRequest;
 	}
 	
 	public string getMd5Hash(string key, string input)
