@@ -6,6 +6,9 @@ using UnityEngine;
 
 public static class Commands
 {
+	// A touch or a message, then the game goes on for this long.
+	const float Moment = 0.1f;
+
 	// Runs one command; false once the player quits.
 	public static bool Run(string line)
 	{
@@ -21,7 +24,7 @@ public static class Commands
 				UIButton button = Shown<UIButton>().FirstOrDefault(b => b.name == rest || b.Text == rest)
 					?? Shown<UIButton>().FirstOrDefault(b => b.Text.IndexOf(rest, StringComparison.OrdinalIgnoreCase) >= 0);
 				if (button == null) Console.WriteLine("nothing to tap: " + rest);
-				else { button.Tap(); Engine.Step(); }
+				else { button.Tap(); Engine.Run(Moment); }
 				break;
 			case "click":
 				string[] xy = rest.Split(' ');
@@ -31,7 +34,7 @@ public static class Commands
 					Input.Touch(x, UnityEngine.Screen.height - y);
 				}
 				else if (!GUI.Click(rest)) Console.WriteLine("nothing to click: " + rest);
-				Engine.Step();
+				Engine.Run(Moment);
 				break;
 			case "type":
 				UITextField field = Shown<UITextField>().LastOrDefault();
@@ -42,7 +45,7 @@ public static class Commands
 				string[] parts = rest.Split(' ', 3);
 				GameObject target = GameObject.Find(parts[0]);
 				if (target == null || parts.Length < 2) Console.WriteLine("no object " + parts[0]);
-				else { target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null); Engine.Step(); }
+				else { target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null); Engine.Run(Moment); }
 				break;
 			case "screen":
 				Console.Write(Screen());

@@ -186,7 +186,7 @@ public class AdManager : MonoBehaviour
 
 				if (!displayDebugInfo)
 					// renvoi l'invocation de passage au niveau suivant à la durée d'affichage de l'intersticiel
-					Invoke("LoadNextLevel", ad.currAdInfo.adDisplayTime);
+					Invoke("LoadNextLevel", ad.nextAdInfo.adDisplayTime);
 				break;
 				
 			default:

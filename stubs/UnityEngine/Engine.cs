@@ -34,7 +34,7 @@ namespace UnityEngine
 		public static void Reset(string dataFolder)
 		{
 			Quit();
-			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); waiting.Clear(); errors.Clear();
 			suspend = 0; pendingLevel = -1;
 			Time.time = 0; Time.frameCount = 0;
