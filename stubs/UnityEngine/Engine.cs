@@ -328,7 +328,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					bool engineOwn = t.Namespace == "UnityEngine";
-					if (engineOwn || (f.IsPublic && !f.IsNotSerialized && Serialized(f.FieldType)))
+					if (engineOwn || (f.IsPublic && Serialized(f.FieldType)))
 						f.SetValue(to, CloneValue(f.GetValue(from), map));
 				}
 		}
@@ -341,7 +341,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
 				{
 					Type type = f.FieldType;
-					if (f.GetValue(target) != null || f.IsNotSerialized || !Serialized(type) || typeof(Object).IsAssignableFrom(type) || f.IsInitOnly) continue;
+					if (f.GetValue(target) != null || !Serialized(type) || typeof(Object).IsAssignableFrom(type) || f.IsInitOnly) continue;
 					object value = type == typeof(string) ? string.Empty : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
 						: type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true)
 						: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
