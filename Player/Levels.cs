@@ -287,7 +287,7 @@ public static class Levels
 
 	static void MenuLevel()
 	{
-		Resources.entries["BallForGUI"] = Prefab("BallForGUI", go => Add<RotateAroundAxis>(go, r => { r.axis = RotateAroundAxis.AXIS.Y; r.speed = 30; }));
+		Resources.entries["BallForGUI"] = Prefab("BallForGUI", go => Add<RotateAroundAxis>(go, r => { r.axis = RotateAroundAxis.AXIS.Y; r.speed = 0.5f; }));
 		Menu menu = Add<Menu>(Obj("Menu"), m =>
 		{
 			m.playersListItemPrefab = ListItem("PlayerItem", false);
@@ -316,7 +316,7 @@ public static class Levels
 			p.leftArrow = Button(moreGames, "LeftArrow", "<", arrows, "LeftArrowHasBeenClicked").transform;
 			p.rightArrow = Button(moreGames, "RightArrow", ">", arrows, "RightArrowHasBeenClicked").transform;
 			p.rightArrow.localPosition = new Vector3(200, 0, 0);
-			p.refScreenRatio = 1.5f;
+			p.refScreenRatio = 1;
 		});
 		Button(moreGames, "BackButton", "Back", menu, "BringMainPanelIn");
 		menu.tutorialPrefab = Prefab("Tutorial", go =>

@@ -247,7 +247,7 @@ public class GarlezoManager : MonoBehaviour
 	// Used to display the "Garlezo" item in the menu screen
 	void Update ()
 	{
-		if (Application.loadedLevelName.Equals("Menu") && activateGarlezo && garlezoMenuButton == null)
+		if (Application.loadedLevelName.Equals("Menu") && canDisplayMenuButton && garlezoMenuButton == null)
 		{
 			DisplayMenuButton();
 		}

@@ -137,6 +137,7 @@ public class JobTests
 		Assert.Equal(GameManager.STEPS.run, GameManager.manager.step);
 		Play.Do("run 45", "tap MenuButton", "run 0.1");
 		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]

@@ -268,7 +268,8 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void RotateAroundLocal(Vector3 axis, float angle) { Rotate(axis, angle); }
+		// The old form: the angle in radians.
+		public void RotateAroundLocal(Vector3 axis, float angle) { Rotate(axis, angle * Mathf.Rad2Deg); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{

@@ -1,0 +1,125 @@
+// The game's own text handling: the XML parser, the web page's query, the language texts and the
+// tracking requests as the servers receive them.
+using System;
+using System.Linq;
+using System.Text;
+using TinyXmlParser;
+using UnityEngine;
+using Xunit;
+
+public class ParsingTests
+{
+	static string Decode(string urlEncodedBase64)
+	{
+		return Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(urlEncodedBase64)));
+	}
+
+	static string Parameter(string url, string name)
+	{
+		return url.Split('?')[1].Split('&').Single(pair => pair.StartsWith(name + "=")).Substring(name.Length + 1);
+	}
+
+	[Fact]
+	public void XmlParserReadsAttributesChildrenAndRawTextAndKeepsCommentsAsEmptyNodes()
+	{
+		XmlDocument document = new XmlDocument();
+		document.LoadXml("<?xml version=\"1.0\"?>\n<ROOT a=\"1\" b=\"two\"><ITEM x=\"3\"/><!-- note --><GROUP><LEAF>text</LEAF></GROUP></ROOT>");
+		XmlNode root = document.FirstChild;
+		Assert.Single(document.ChildNodes);
+		Assert.Equal("ROOT", root.Name);
+		Assert.Equal("1", root.Attributes["a"]);
+		Assert.Equal("two", root.Attributes["b"]);
+		Assert.Equal(new[] { "ITEM", "", "GROUP" }, root.ChildNodes.Select(node => node.Name));
+		Assert.Equal("3", root["ITEM"].Attributes["x"]);
+		Assert.Empty(root["ITEM"].ChildNodes);
+		Assert.Null(root.ChildNodes[1].Text);
+		Assert.Empty(root.ChildNodes[1].Attributes);
+		Assert.Equal("<ITEM x=\"3\"/><!-- note --><GROUP><LEAF>text</LEAF></GROUP>", root.Text);
+		Assert.Equal("<LEAF>text</LEAF>", root["GROUP"].Text);
+		Assert.Equal("text", root["GROUP"]["LEAF"].Text);
+		Assert.Throws<Exception>(() => new XmlDocument().LoadXml(" <ROOT/>"));
+	}
+
+	[Fact]
+	public void WebPageQueryKeepsWellFormedPairsOnly()
+	{
+		Play.Start();
+		URLObj withQuery = null, withoutQuery = null;
+		UnityEngine.Engine.Build(() =>
+		{
+			withQuery = Levels.Add<URLObj>(Levels.Obj("WithQuery"));
+			withoutQuery = Levels.Add<URLObj>(Levels.Obj("WithoutQuery"));
+		});
+		withQuery.SetMyURL("http://example.org/page?player=Ann&flag&level=2&a=b=c");
+		Assert.Equal("Ann", Play.Call(withQuery, "GetParameter", "player"));
+		Assert.Equal("2", Play.Call(withQuery, "GetParameter", "level"));
+		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "flag"));
+		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "a"));
+		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "missing"));
+		withoutQuery.SetMyURL("http://example.org/page");
+		Assert.Equal("http://example.org/page", withoutQuery.webPageURL);
+		Assert.Equal(string.Empty, Play.Call(withoutQuery, "GetParameter", "player"));
+	}
+
+	[Fact]
+	public void LanguageTextsFollowTheChosenLanguageWithoutAccents()
+	{
+		Play.Start();
+		Assert.Equal("Noel a Orleans, garcon deja pret", LANG.manager.RemoveSpecialCharacters("Noël à Orléans, garçon déjà prêt"));
+		LANG.manager.SetLanguage(LANG.LANGUAGE.FR);
+		Assert.Equal(LANG.LANGUAGE.FR, LANG.manager.lang);
+		Assert.Equal("Nom deja pris", LANG.manager.TEXT("NAME_ALREADY_TAKEN"));
+		LANG.manager.SetLanguage(LANG.LANGUAGE.EN);
+		Assert.Equal("Name already taken", LANG.manager.TEXT("NAME_ALREADY_TAKEN"));
+		LANG.manager.SetLanguage((LANG.LANGUAGE)7);
+		Assert.Equal(LANG.LANGUAGE.EN, LANG.manager.lang);
+		Assert.Equal("Empty name", LANG.manager.TEXT("EMPTY_NAME"));
+		Assert.Null(LANG.manager.TEXT("NO_SUCH_TEXT"));
+	}
+
+	[Fact]
+	public void AppsteurSendsItsReportAsEncodedBase64WithASignatureAndFlagsOnlySuccess()
+	{
+		Play.ToMenu();
+		string url = WWW.requested.Single(request => request.Contains("/track/appsteur.txt?"));
+		string data = Parameter(url, "data"), sign = Parameter(url, "sign");
+		Assert.Matches("^[A-Za-z0-9%]+$", data + sign);
+		Assert.Equal("&udid=" + iPhoneSettings.uniqueIdentifier + "&app_id=tunnel&model=iPhone&version=4.3", Decode(data));
+		Assert.Equal(Play.Md5(Decode(data) + ":appsteur-key").ToLower(), Decode(sign));
+		PlayerPrefs.DeleteKey("APPSTEUR");
+		UnityEngine.Engine.Build(() => Levels.Add<Appsteur>(Levels.Obj("Appsteur"), appsteur => { appsteur.appID = "tunnel"; appsteur.AppSteur_TrackingURL = Play.Server.Url + "/track/missing.txt?data={0}&sign={1}"; appsteur.AppSteur_Key = "appsteur-key"; }));
+		Play.Do("run 0.5");
+		Assert.NotNull(Play.Requested("/track/missing.txt?data="));
+		Assert.False(PlayerPrefs.HasKey("APPSTEUR"));
+		Assert.Null(GameObject.Find("Appsteur"));
+	}
+
+	[Fact]
+	public void AdVipTracksThenSendsThePartnerReplyWithItsHash()
+	{
+		Play.ToMenu();
+		string udid = iPhoneSettings.uniqueIdentifier;
+		Assert.Equal(Play.Server.Url + "/track/advip.txt?app=tunnel&udid=" + udid + "&ref=garlezo", Play.Requested("/track/advip.txt"));
+		Assert.StartsWith(Play.Server.Url + "/garlezo/partner.xml?platform=iPhone&game=Tunnel&version=1.0&lang=EN&udid=", Play.Requested("partner.xml"));
+		WWW.requested.Clear();
+		PlayerPrefs.DeleteKey("ADVIP");
+		// A tracking reply that is neither "true" nor "false" is passed on empty.
+		UnityEngine.Engine.Build(() => Levels.Add<AdVip>(Levels.Obj("AdVipOther"), adVip =>
+		{
+			adVip.AdVip_TrackingURL = Play.Server.Url + "/track/appsteur.txt?app={0}&udid={1}&ref={2}";
+			adVip.urlGarlezoPartnerRequest = Play.Server.Url + "/garlezo/partner.xml?";
+			adVip.formatStringParametersPartnerRequest = "udid={7}&reply={9}&hash={10}";
+			adVip.hmacMd5Key = "advip-key";
+		}));
+		Play.Do("run 0.5");
+		Assert.EndsWith("partner.xml?udid=" + udid + "&reply=&hash=" + Play.Md5(udid + "__ADVIP:advip-key").ToLower(), Play.Requested("partner.xml"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ADVIP"));
+		WWW.requested.Clear();
+		PlayerPrefs.DeleteKey("ADVIP");
+		UnityEngine.Engine.Build(() => Levels.Add<AdVip>(Levels.Obj("AdVipFailing"), adVip => adVip.AdVip_TrackingURL = Play.Server.Url + "/track/missing.txt?app={0}&udid={1}&ref={2}"));
+		Play.Do("run 0.5");
+		Assert.Null(Play.Requested("partner.xml"));
+		Assert.False(PlayerPrefs.HasKey("ADVIP"));
+		Assert.Null(GameObject.Find("AdVipFailing"));
+	}
+}
