@@ -377,7 +377,7 @@ public static class Levels
 
 	static AudioSource Sound(GameObject parent, string clip)
 	{
-		return Add<AudioSource>(Obj(clip, parent), a => a.clip = new AudioClip { name = clip });
+		return Add<AudioSource>(Obj(clip, parent));
 	}
 
 	static void TunnelLevel()
@@ -488,7 +488,7 @@ public static class Levels
 			a.ambiances = new[] { "SkyboxSpace", "SkyboxSunset", "SkyboxNight" }.Select(n => new AmbianceManager.Ambiance { skyboxMatPrefabName = n, skyboxMat = new Material(n) }).ToArray();
 		});
 		GameObject cameraPub = Obj("CameraPub");
-		Add<Camera>(cameraPub, c => { c.orthographic = true; c.orthographicSize = 5; });
+		Add<Camera>(cameraPub);
 		GameObject publicity = Obj("Publicity");
 		foreach (CreateQuadMesh.POSITION position in Enum.GetValues<CreateQuadMesh.POSITION>())
 		{

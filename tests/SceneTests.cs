@@ -26,7 +26,7 @@ public class SceneTests
 		{
 			GameObject cameraObject = Levels.Obj("Main Camera");
 			cameraObject.tag = "MainCamera";
-			Levels.Add<Camera>(cameraObject, c => { c.orthographic = true; c.orthographicSize = 4; });
+			Levels.Add<Camera>(cameraObject, c => c.orthographicSize = 4);
 			rotate = Levels.Add<RotateAroundAxis>(Levels.Obj("Rotating"), r => { r.axis = RotateAroundAxis.AXIS.Y; r.speed = Mathf.PI / 2; });
 			cube = Levels.Add<CubeRotator>(Levels.Obj("Cube"));
 			GameObject fading = Levels.Obj("Fading");

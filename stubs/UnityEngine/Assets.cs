@@ -69,7 +69,6 @@ namespace UnityEngine
 	}
 
 	public class Font : Object { }
-	public class Shader : Object { }
 
 	public class Material : Object
 	{

@@ -10,8 +10,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public float fieldOfView = 60;
-		public bool orthographic;
 		Rect? rect;
 
 		public Rect pixelRect { get { return rect ?? new Rect(0, 0, Screen.width, Screen.height); } set { rect = value; } }
@@ -29,8 +27,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			Rect r = pixelRect;
-			float halfHeight = orthographic ? orthographicSize : p.z * (float)Math.Tan(fieldOfView * Math.PI / 360);
-			Vector3 local = new Vector3(((p.x - r.x) / r.width * 2 - 1) * halfHeight * aspect, ((p.y - r.y) / r.height * 2 - 1) * halfHeight, p.z);
+			Vector3 local = new Vector3(((p.x - r.x) / r.width * 2 - 1) * orthographicSize * aspect, ((p.y - r.y) / r.height * 2 - 1) * orthographicSize, p.z);
 			return transform.position + transform.rotation * local;
 		}
 	}
@@ -38,7 +35,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger = true;
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
@@ -162,8 +158,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+		public Material material;
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -180,20 +175,16 @@ namespace UnityEngine
 
 	public class ParticleRenderer : Renderer { }
 
-	public class AudioClip : Object { }
-
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1;
 		public float pitch = 1;
-		public bool loop;
 		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
 			isPlaying = true;
-			Debug.Log("SOUND " + (clip ? clip.name : name) + " volume " + volume);
+			Debug.Log("SOUND " + name + " volume " + volume);
 		}
 
 		public void Stop() { isPlaying = false; }

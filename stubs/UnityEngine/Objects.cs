@@ -193,7 +193,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.time + time, order = Engine.order++ }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(p => p.owner == (object)this && p.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(p => p.owner == (object)this && p.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -203,7 +202,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -249,10 +247,8 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public int childCount { get { return children.Count; } }
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -290,7 +286,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("WARNING " + message); }
 		public static void LogError(object message) { Console.WriteLine("ERROR " + message); }
 	}
 }
