@@ -301,7 +301,7 @@ namespace UnityEngine
 				map[o.transform] = copy.transform;
 				Transform from = o.transform, to = copy.transform;
 				to.localPosition = from.localPosition; to.localRotation = from.localRotation; to.localScale = from.localScale;
-				if (o != original) { Transform p = (Transform)map[from.parent]; to.parent = null; p.children.Add(to); SetParent(to, p); }
+				if (o != original) { Transform p = (Transform)map[from.parent]; p.children.Add(to); SetParent(to, p); }
 				foreach (Component c in o.components.Skip(1).ToArray())
 				{
 					Component cc = copy.AddComponent(c.GetType());
