@@ -8,6 +8,7 @@ public static class Commands
 {
 	// A touch or a message, then the game goes on for this long.
 	const float Moment = 0.1f;
+	public const string Usage = "commands: run SECONDS, tap NAME, click TEXT, click X Y, type TEXT, send OBJECT METHOD [ARG], screen, quit";
 
 	// Runs one command; false once the player quits.
 	public static bool Run(string line)
@@ -21,8 +22,9 @@ public static class Commands
 				Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
 				break;
 			case "tap":
-				UIButton button = Shown<UIButton>().FirstOrDefault(b => b.name == rest || b.Text == rest)
-					?? Shown<UIButton>().FirstOrDefault(b => b.Text.IndexOf(rest, StringComparison.OrdinalIgnoreCase) >= 0);
+				UIButton[] buttons = Shown<UIButton>();
+				UIButton button = buttons.FirstOrDefault(b => b.name == rest || b.Text == rest)
+					?? buttons.FirstOrDefault(b => b.Text.IndexOf(rest, StringComparison.OrdinalIgnoreCase) >= 0);
 				if (button == null) Console.WriteLine("nothing to tap: " + rest);
 				else { button.Tap(); Engine.Run(Moment); }
 				break;
@@ -55,7 +57,7 @@ public static class Commands
 			case "":
 				break;
 			default:
-				Console.WriteLine("commands: run SECONDS, tap NAME, click TEXT, click X Y, type TEXT, send OBJECT METHOD [ARG], screen, quit");
+				Console.WriteLine(Usage);
 				break;
 		}
 		return true;

@@ -9,7 +9,7 @@ public static class Program
 	{
 		StubServer server = StubServer.Start(Levels.Find("stubs/server"));
 		Levels.Start(server.Url, args.Length > 0 ? args[0] : "player-data");
-		Console.WriteLine("commands: run SECONDS, tap NAME, click TEXT, click X Y, type TEXT, send OBJECT METHOD [ARG], screen, quit");
+		Console.WriteLine(Commands.Usage);
 		for (string line = Console.ReadLine(); line != null && Commands.Run(line); line = Console.ReadLine()) { }
 		Engine.Quit();
 		server.Stop();

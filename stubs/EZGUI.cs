@@ -16,7 +16,7 @@ public class UIButton : MonoBehaviour
 	public string methodToInvoke = string.Empty;
 	public bool controlIsEnabled = true;
 
-	public string Text { get { SpriteText label = GetComponentsInChildren<SpriteText>().Length > 0 ? GetComponentsInChildren<SpriteText>()[0] : null; return label ? label.Text : string.Empty; } }
+	public string Text { get { SpriteText[] labels = GetComponentsInChildren<SpriteText>(); return labels.Length > 0 ? labels[0].Text : string.Empty; } }
 
 	// Host: a touch released on the button.
 	public virtual void Tap()

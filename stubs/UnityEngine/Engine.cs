@@ -58,9 +58,7 @@ namespace UnityEngine
 		// Host: a prefab is an asset: kept out of the scene, only cloned by Instantiate.
 		public static GameObject Prefab(GameObject go)
 		{
-			List<GameObject> all = new List<GameObject>();
-			go.transform.Collect(all);
-			foreach (GameObject o in all) { o.isAsset = true; objects.Remove(o); }
+			foreach (GameObject o in go.transform.Hierarchy()) { o.isAsset = true; objects.Remove(o); }
 			return go;
 		}
 
@@ -195,8 +193,7 @@ namespace UnityEngine
 			Component component = obj as Component;
 			if (go != null)
 			{
-				List<GameObject> all = new List<GameObject>();
-				go.transform.Collect(all);
+				List<GameObject> all = go.transform.Hierarchy();
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				foreach (GameObject o in all) foreach (Component c in o.components.ToArray()) if (!(c is Transform)) Remove(c);
 				foreach (GameObject o in all) { o.destroyed = true; o.transform.destroyed = true; objects.Remove(o); }
@@ -290,8 +287,7 @@ namespace UnityEngine
 		internal static GameObject Clone(GameObject original)
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			List<GameObject> all = new List<GameObject>();
-			original.transform.Collect(all);
+			List<GameObject> all = original.transform.Hierarchy();
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			suspend++;
 			foreach (GameObject o in all)

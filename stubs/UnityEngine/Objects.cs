@@ -36,14 +36,17 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
 		public static void DontDestroyOnLoad(Object obj) { GameObject go = obj as GameObject ?? (obj as Component)?.gameObject; if (go) go.persistent = true; }
 
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object[] FindObjectsOfType(Type type) { return ComponentsOf(Engine.Live(), type); }
+
+		// The components of that type on the active objects, in an array of that type.
+		internal static Component[] ComponentsOf(IEnumerable<GameObject> objects, Type type)
 		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in Engine.Live())
+			List<Component> found = new List<Component>();
+			foreach (GameObject go in objects)
 				if (go.active) foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 			Array array = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
-			return (Object[])array;
+			return (Component[])array;
 		}
 	}
 
@@ -70,12 +73,7 @@ namespace UnityEngine
 			set { if (value != isActive) Engine.SetActive(new List<GameObject> { this }, value); }
 		}
 
-		public void SetActiveRecursively(bool state)
-		{
-			List<GameObject> all = new List<GameObject>();
-			transform.Collect(all);
-			Engine.SetActive(all, state);
-		}
+		public void SetActiveRecursively(bool state) { Engine.SetActive(transform.Hierarchy(), state); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -93,17 +91,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
 		public T[] GetComponentsInChildren<T>() where T : Component { return (T[])GetComponentsInChildren(typeof(T)); }
 
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			List<GameObject> all = new List<GameObject>();
-			transform.Collect(all);
-			List<Component> found = new List<Component>();
-			foreach (GameObject go in all)
-				if (go.active) foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
-			Array array = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
-			return (Component[])array;
-		}
+		public Component[] GetComponentsInChildren(Type type) { return ComponentsOf(transform.Hierarchy(), type); }
 
 		public static GameObject Find(string name)
 		{
@@ -276,10 +264,12 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
-		internal void Collect(List<GameObject> all)
+		// This object and all below it, parents first.
+		internal List<GameObject> Hierarchy()
 		{
-			all.Add(gameObject);
-			foreach (Transform child in children) child.Collect(all);
+			List<GameObject> all = new List<GameObject> { gameObject };
+			foreach (Transform child in children) all.AddRange(child.Hierarchy());
+			return all;
 		}
 	}
 
