@@ -1,4 +1,4 @@
-// The player's input, typed as a person would: run, tap, click, type, send, screen, quit.
+// The player's input, typed as a person would: run, tap, click, type, tilt, send, screen, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -8,7 +8,7 @@ public static class Commands
 {
 	// A touch or a message, then the game goes on for this long.
 	const float Moment = 0.1f;
-	public const string Usage = "commands: run SECONDS, tap NAME, click TEXT, click X Y, type TEXT, send OBJECT METHOD [ARG], screen, quit";
+	public const string Usage = "commands: run SECONDS, tap NAME, click TEXT, click X Y, type TEXT, tilt X Y, send OBJECT METHOD [ARG], screen, quit";
 
 	// Runs one command; false once the player quits.
 	public static bool Run(string line)
@@ -43,6 +43,10 @@ public static class Commands
 				if (field == null) Console.WriteLine("no text field");
 				else field.Text = rest;
 				break;
+			case "tilt":
+				string[] tilt = rest.Split(' ');
+				Input.acceleration = new Vector3(float.Parse(tilt[0], CultureInfo.InvariantCulture), float.Parse(tilt[1], CultureInfo.InvariantCulture), 0);
+				break;
 			case "send":
 				string[] parts = rest.Split(' ', 3);
 				GameObject target = GameObject.Find(parts[0]);
@@ -68,7 +72,8 @@ public static class Commands
 		return Engine.Live().Where(go => go.active).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
 	}
 
-	// What the screen shows: the level, the panel, texts, buttons, fields, toggles and OnGUI draws.
+	// What the screen shows: the level, the panel, texts, buttons, fields, toggles, the skybox, the
+	// game camera's rect and OnGUI draws.
 	public static string Screen()
 	{
 		string s = "level " + Application.loadedLevel + " " + Application.loadedLevelName + string.Format(CultureInfo.InvariantCulture, ", time {0:F1}\n", Time.time);
@@ -90,6 +95,7 @@ public static class Commands
 			if (toggle != null) s += "toggle " + go.name + " " + toggle.StateName + "\n";
 		}
 		if (ShieldJauge.manager) s += string.Format(CultureInfo.InvariantCulture, "shield {0:F2}\n", ShieldJauge.manager.ShieldValue);
+		if (Camera.main) s += "skybox " + RenderSettings.skybox + "\ncamera " + Camera.main.pixelRect + "\n";
 		foreach (GUI.Drawn d in GUI.drawn) s += "draw " + d + "\n";
 		return s;
 	}

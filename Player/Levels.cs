@@ -385,11 +385,11 @@ public static class Levels
 		GameObject cameraObject = Obj("Main Camera");
 		cameraObject.tag = "MainCamera";
 		Add<Camera>(cameraObject);
-		CruiseOnPath cruise = Add<CruiseOnPath>(cameraObject);
+		CruiseOnPath cruise = Add<CruiseOnPath>(cameraObject, c => c.rollSpeed = 180);
 		Add<SetViewPortRect>(cameraObject);
 		GameObject ballObject = Obj("Ball", cameraObject);
 		ballObject.tag = "Ball";
-		ballObject.transform.localPosition = new Vector3(0, -1.5f, 4);
+		ballObject.transform.localPosition = new Vector3(0, -1.5f, 2);
 		Add<SphereCollider>(ballObject);
 		GameObject particles = Obj("Particles", ballObject);
 		Add<Ball>(ballObject, b =>
@@ -399,7 +399,7 @@ public static class Levels
 			Add<ParticleRenderer>(particles, r => r.material = new Material("Particles"));
 			b.listBallColorAnimation = Enum.GetValues<ColorsCombining.COLOR>().Select(c => new Ball.BallColorAnimation { color = c, mainTintColor = Color.white, colorAnimation = new Color[0] }).ToList();
 		});
-		Add<ManageBallSound>(ballObject, m => { m.audioSource = Sound(ballObject, "BALLROLL"); m.minPitch = 0.8f; m.maxPitch = 1.5f; });
+		Add<ManageBallSound>(ballObject, m => { m.audioSource = Add<AudioSource>(Obj("BALLROLL", ballObject), a => { a.playOnAwake = true; a.loop = true; }); m.minPitch = 0.8f; m.maxPitch = 1.5f; });
 
 		GameObject hud = Obj("HUD");
 		GameObject scoreCoefPrefab = Prefab("ScoreCoef", go =>
@@ -415,7 +415,7 @@ public static class Levels
 			g.scoreSpriteText = Label(hud, "Score");
 			g.textSinPrefab = scoreCoefPrefab;
 			g.cruiseCamera = cruise;
-			g.kScoreDistance = 1;
+			g.kScoreDistance = 100;
 			g.menuInGamePrefab = Prefab("MenuInGame", go =>
 			{
 				MenuInGame menu = Add<MenuInGame>(go);
@@ -449,21 +449,21 @@ public static class Levels
 			t.extraTimeEvery = 25;
 			t.fourColorsDoorEvery = 14;
 			t.speedBonusEvery = 19;
-			t.pickupPosition = new Vector3(1.5f, -1.5f, 0);
+			t.pickupPosition = new Vector3(0.5f, -1.5f, 0);
 		});
 		GameObject[] bonusColors = Enum.GetValues<ColorsCombining.COLOR>().Select(c => Pickup<BonusColor>("Bonus" + c, "BonusColor", b => { b.color = c; b.score = 0; })).ToArray();
 		GameObject recyclers = Obj("ObjectRecyclerManagement");
 		Add<ObjectRecyclerManagement>(recyclers, m =>
 		{
 			m.doorRecyclers = Enumerable.Range(1, 5).Select(t => Recycler(recyclers, Door("Door" + (DoorsPattern.TYPE)t, (DoorsPattern.TYPE)t), 3)).ToArray();
-			m.elementRecycler = Recycler(recyclers, Prefab("TunnelElement", go => Add<TunnelElement>(go, e => { e.length = 3; e.nSpinePoints = 6; })), 12);
+			m.elementRecycler = Recycler(recyclers, Prefab("TunnelElement", go => Add<TunnelElement>(go, e => { e.length = 1; e.nSpinePoints = 6; })), 12);
 			m.coinRecycler = Recycler(recyclers, Pickup<Coin>("Coin", "Coin", c => c.score = 10), 10);
 			m.extraTimeRecycler = Recycler(recyclers, Pickup<ExtraTime>("ExtraTime", "XtraTime", x => x.score = 50), 2);
 			m.accelerationRecycler = Recycler(recyclers, Prefab("Acceleration", go => { Add<SphereCollider>(go); Add<BonusAcceleration>(go); }), 2);
 			m.decelerationRecycler = Recycler(recyclers, Prefab("Deceleration", go => { Add<SphereCollider>(go); Add<BonusDecceleration>(go); }), 2);
 			m.bonusColorRecyclers = bonusColors.Select(b => Recycler(recyclers, b, 2)).ToArray();
 		});
-		Add<SpeedManager>(Obj("SpeedManager"), s => { s.minSpeed = 10; s.maxSpeed = 25; s.acceleration = 1; s.speedStep = 3; });
+		Add<SpeedManager>(Obj("SpeedManager"), s => { s.minSpeed = 1.5f; s.maxSpeed = 2.5f; s.acceleration = 0.1f; s.speedStep = 0.3f; });
 		Add<ShieldJauge>(Obj("ShieldJauge"), s => { s.step = 0.25f; s.jauge = Obj("Jauge", hud).transform; });
 		GameObject colors = Obj("ColorsCombining");
 		Add<ColorsCombining>(colors, c =>

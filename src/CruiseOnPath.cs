@@ -1,6 +1,7 @@
 /*
- * Moves the main camera along the tunnel's spine at SpeedManager.Speed, while the in-game menu is
- * not shown. distanceParcourue is the distance of this frame; GameManager scores it.
+ * Moves the main camera along the tunnel's spine at SpeedManager.Speed, and rolls it, with the ball
+ * under it, about the tunnel's axis as the device tilts sideways, while the in-game menu is not
+ * shown. distanceParcourue is the distance of this frame; GameManager scores it.
  */
 using UnityEngine;
 
@@ -10,6 +11,11 @@ public class CruiseOnPath : MonoBehaviour
 	
 	[HideInInspector]
 	public float distanceParcourue;
+	
+	/// <summary>
+	/// Roll speed at full tilt, in degrees per second.
+	/// </summary>
+	public float rollSpeed;
 	
 	private TunnelElement element = null;
 	private float distanceInElement;
@@ -28,10 +34,11 @@ public class CruiseOnPath : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Back to the tunnel's start; Tunnel.Init must run first.
+	/// Back to the tunnel's start, unrolled; Tunnel.Init must run first.
 	/// </summary>
 	public void Init()
 	{
+		start();
 		element = Tunnel.manager.firstElement;
 		distanceInElement = 0;
 		distanceParcourue = 0;
@@ -51,5 +58,6 @@ public class CruiseOnPath : MonoBehaviour
 			element = Tunnel.manager.ElementPassed( element );
 		}
 		transform.position = element.transform.TransformPoint( new Vector3( distanceInElement, 0, 0 ) );
+		transform.Rotate( Vector3.forward, Input.acceleration.y * rollSpeed * Time.deltaTime );
 	}
 }

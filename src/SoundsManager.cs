@@ -57,20 +57,13 @@ public class SoundsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays at the volume the source already has.
+    /// Plays at the normal volume.
     /// </summary>
     public void PlaySound(string name)
     {
-        Sound sound = FindSound(name);
-        if (isSoundON && sound != null)
-        {
-            sound.source.Play();
-        }
+        PlaySound(name, 1);
     }
 
-    /// <summary>
-    /// The volume stays on the source for later plays of the same sound.
-    /// </summary>
     public void PlaySound(string name, float volume)
     {
         Sound sound = FindSound(name);

@@ -67,7 +67,8 @@ public class SpeedManager : MonoBehaviour
 
     public void DecreaseSpeed(int nSteps)
     {
-        speed = Mathf.Clamp(speed - nSteps * speedStep, minSpeed, maxSpeed);
+        // Never raises a speed that a hit door dropped below minSpeed.
+        speed = Mathf.Min(speed, Mathf.Clamp(speed - nSteps * speedStep, minSpeed, maxSpeed));
     }
 
     void Update()

@@ -83,7 +83,9 @@ public class Tunnel : MonoBehaviour
 	
 	void Recycle( TunnelElement element )
 	{
-		foreach( Transform child in element.transform )
+		List<Transform> children = new List<Transform>();
+		foreach( Transform child in element.transform ) children.Add( child );
+		foreach( Transform child in children )
 		{
 			child.parent = null;
 			child.gameObject.SetActiveRecursively( false );

@@ -110,11 +110,12 @@ public class JobTests
 		Assert.Contains("text Timer \"60\"", Play.Screen);
 		int score = GameManager.manager.score;
 		float timer = GameManager.manager.gameTimer;
-		Play.Do("run 6");
+		Assert.True(Ball.manager.GetComponent<ManageBallSound>().audioSource.isPlaying);
+		Play.Do("run 12");
 		Assert.True(GameManager.manager.score > score + 200);
-		Assert.True(GameManager.manager.gameTimer > timer - 6 + 4, "an extra time was taken");
+		Assert.True(GameManager.manager.gameTimer > timer - 12 + 4, "an extra time was taken");
 		Assert.Contains(ColorsCombining.manager.buttons, b => b.StateName == "on");
-		Play.Do("run 6");
+		Play.Do("run 14");
 		Assert.True(ShieldJauge.manager.ShieldValue < 1);
 		Assert.Contains("shield 0.75", Play.Screen);
 		Assert.Contains("text Score \"" + GameManager.manager.score / 10 * 10 + "\"", Play.Screen);
@@ -124,7 +125,7 @@ public class JobTests
 	public void GameOverSavesTheSignedScoreAndSendsIt()
 	{
 		Play.ToRun();
-		Play.Do("run 45");
+		Play.Do("run 60");
 		Assert.Equal(GameManager.STEPS.gameOver, GameManager.manager.step);
 		int saved = GameManager.manager.score / 10 * 10;
 		Assert.Contains("text Text \"Game Over / Your score : " + saved + " / Join the contest to win prizes with this score.\"", Play.Screen);
@@ -135,7 +136,7 @@ public class JobTests
 		Assert.Equal("Score sent. Join the contest to win prizes with it.", PlayerPrefs.GetString("TextOnlineNonSubscriberGameOver"));
 		Play.Do("tap ReplayButton");
 		Assert.Equal(GameManager.STEPS.run, GameManager.manager.step);
-		Play.Do("run 45", "tap MenuButton", "run 0.1");
+		Play.Do("run 60", "tap MenuButton", "run 0.1");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Empty(Engine.errors);
 	}
@@ -153,7 +154,7 @@ public class JobTests
 		Assert.False(SoundsManager.manager.music.isPlaying);
 		Play.Do("tap MusicButton", "tap ChangeWorldButton");
 		Assert.True(SoundsManager.manager.music.isPlaying);
-		Assert.Equal("SkyboxSunset", RenderSettings.skybox.name);
+		Assert.Contains("skybox SkyboxSunset\n", Play.Screen);
 		Play.Do("tap ContinueButton", "run 1");
 		Assert.True(GameManager.manager.gameTimer < timer);
 		Play.Do("send GameManager BackButtonHasBeenHit", "tap MenuButton", "run 0.1");

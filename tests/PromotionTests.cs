@@ -70,7 +70,7 @@ public class PromotionTests
 	{
 		Play.ToRun();
 		GarlezoManager.manager.urlGarlezoScoreRequest = Play.Unreachable + "/garlezo/score.xml?";
-		Play.Do("run 45");
+		Play.Do("run 60");
 		string late = PlayerPrefs.GetString("LATESCORE_0"), udid = iPhoneSettings.uniqueIdentifier, mode = GameManager.manager.mode;
 		Assert.StartsWith("platform=iPhone&game=Tunnel&version=1.0&lang=EN&udid=" + udid + "&mode=" + mode + "&difficulty=none&score=" + GameManager.manager.score / 10 * 10 + "&time=", late);
 		var values = late.Split('&').Select(pair => pair.Split('=')).ToDictionary(pair => pair[0], pair => pair[1]);

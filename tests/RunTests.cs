@@ -1,4 +1,5 @@
-// The rules of a run: coin combos, the colour multiplier, extra time, shield and timer.
+// The rules of a run: steering, coin combos, the colour multiplier, extra time, doors, shield,
+// speed and timer.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,44 @@ public class RunTests
 		Play.ToRun();
 		Play.Do("send GameManager BackButtonHasBeenHit", "run 0.5");
 		GameManager.manager.score = 0;
+	}
+
+	static Vector3 BallFromCamera { get { return Ball.manager.transform.position - Camera.main.transform.position; } }
+
+	[Fact]
+	public void TiltRollsTheBallAboutTheTunnelAndASteeredRunRunsOutOfTime()
+	{
+		Play.ToRun();
+		Play.Do("tilt 0 1", "run 0.5");
+		Assert.Equal(1.5f, Mathf.Abs(BallFromCamera.x), 3);
+		Assert.Equal(0, BallFromCamera.y, 3);
+		Play.Do("send GameManager BackButtonHasBeenHit", "run 0.5");
+		Assert.Equal(0, BallFromCamera.y, 3);
+		Play.Do("tilt 0 0", "tap ReplayButton");
+		Assert.Equal(-1.5f, BallFromCamera.y, 3);
+		// Away from the pickups' row: no extra time, so the clock ends the run; the distance scores.
+		Play.Do("tilt 0 1", "run 0.3", "tilt 0 0", "run 61");
+		Assert.Equal(GameManager.STEPS.gameOver, GameManager.manager.step);
+		Assert.Equal(0, GameManager.manager.gameTimer);
+		Assert.False(ShieldJauge.manager.noMoreShield);
+		Assert.True(GameManager.manager.score > 5000);
+		Assert.Contains("Your score : " + GameManager.manager.score / 10 * 10 + " /", Play.Screen);
+	}
+
+	[Fact]
+	public void ADemiDoorTouchedOnBothPartsTakesOneStepAndAHitPickupEasesAway()
+	{
+		FrozenRun();
+		GameObject door = ObjectRecyclerManagement.manager.nextFreeDoor(DoorsPattern.TYPE.demi);
+		door.transform.position = Ball.manager.transform.position + new Vector3(0, 1.5f, 0);
+		Play.Do("run 0.1");
+		Assert.Equal(0.75f, ShieldJauge.manager.ShieldValue);
+		Coin coin = Object.FindObjectsOfType(typeof(Coin)).Cast<Coin>().First(c => c.transform.parent);
+		Ball.manager.SendMessage("OnTriggerEnter", coin.collider);
+		Vector3 target = Play.Field<Vector3[]>(coin.extraTimeMovesAfterHit, "spineNextTunnelElmt")[5];
+		float before = (coin.transform.position - target).magnitude;
+		Play.Do("run 0.03");
+		Assert.InRange((coin.transform.position - target).magnitude, before * 0.2f, before * 0.9f);
 	}
 
 	[Fact]
@@ -63,9 +102,11 @@ public class RunTests
 		FrozenRun();
 		ColorsCombining.manager.SetScoreCoef(3);
 		float timer = GameManager.manager.gameTimer;
+		SoundsManager.manager.PlaySound("BALLTAKE4GEMS", 1.5f);
 		GameManager.manager.SendMessage("HitXtraTime", 50f);
 		Assert.Equal(timer + GameManager.manager.additionalTime, GameManager.manager.gameTimer);
 		Assert.Equal(150, GameManager.manager.score);
+		Assert.Equal(1, SoundsManager.manager.sounds.Single(s => s.name == "BALLTAKE4GEMS").source.volume);
 		Play.Do("run 0.1");
 		Assert.Contains("text Text \"Extra Time\"", Play.Screen);
 	}
@@ -79,6 +120,7 @@ public class RunTests
 		Assert.False(SoundsManager.manager.sounds.Single(s => s.name == "WRONGCOLOR").source.isPlaying);
 		GameManager.manager.SendMessage("HitADoor");
 		Assert.Equal(0.75f, ShieldJauge.manager.ShieldValue);
+		SpeedManager.manager.SendMessage("DecreaseSpeed", 1);
 		Assert.Equal(SpeedManager.manager.minSpeed * 0.3f, SpeedManager.manager.Speed, 3);
 		Ball.manager.ballColor = door.color == ColorsCombining.COLOR.red ? ColorsCombining.COLOR.blue : ColorsCombining.COLOR.red;
 		GameManager.manager.SendMessage("HitA4ColorsDoor", door);

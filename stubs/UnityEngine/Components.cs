@@ -130,11 +130,13 @@ namespace UnityEngine
 					if ((a != null && all[j].Touches(a)) || (a == null && b != null && all[i].Touches(b)))
 						now.Add(all[i].instanceId < all[j].instanceId ? (all[i], all[j]) : (all[j], all[i]));
 				}
+			// A pair is delivered only while neither is on "ignore Collisions": a hit earlier in
+			// the step may have moved it there.
 			foreach ((Collider, Collider) pair in now)
 			{
 				if (touching.Contains(pair)) continue;
-				pair.Item1.gameObject.Deliver("OnTriggerEnter", pair.Item2);
-				if (pair.Item2.gameObject.layer != ignored) pair.Item2.gameObject.Deliver("OnTriggerEnter", pair.Item1);
+				foreach ((Collider, Collider) way in new[] { pair, (pair.Item2, pair.Item1) })
+					if (pair.Item1.gameObject.layer != ignored && pair.Item2.gameObject.layer != ignored) way.Item1.gameObject.Deliver("OnTriggerEnter", way.Item2);
 			}
 			touching = now;
 		}
@@ -175,16 +177,19 @@ namespace UnityEngine
 
 	public class ParticleRenderer : Renderer { }
 
+	// Plays on awake, once its level or prefab is built, when that flag is set.
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1;
 		public float pitch = 1;
+		public bool playOnAwake;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
 			isPlaying = true;
-			Debug.Log("SOUND " + name + " volume " + volume);
+			Debug.Log("SOUND " + name + " volume " + volume + (loop ? " looping" : string.Empty));
 		}
 
 		public void Stop() { isPlaying = false; }

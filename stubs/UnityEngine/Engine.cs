@@ -23,7 +23,7 @@ namespace UnityEngine
 		internal static readonly List<Pending> invokes = new List<Pending>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-		static readonly List<MonoBehaviour> waiting = new List<MonoBehaviour>();
+		static readonly List<Component> waiting = new List<Component>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static long order;
 		static int suspend, pendingLevel = -1;
@@ -137,6 +137,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
+			if (c is AudioSource && suspend > 0) waiting.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
 			Defaults(mb);
@@ -148,9 +149,14 @@ namespace UnityEngine
 		static void Wake()
 		{
 			if (suspend > 0) return;
-			MonoBehaviour[] todo = waiting.ToArray();
+			Component[] todo = waiting.ToArray();
 			waiting.Clear();
-			foreach (MonoBehaviour mb in todo) Awaken(mb);
+			foreach (Component c in todo)
+			{
+				AudioSource source = c as AudioSource;
+				if (source == null) Awaken((MonoBehaviour)c);
+				else if (source.playOnAwake && source.gameObject.live && source.gameObject.active) source.Play();
+			}
 		}
 
 		static void Awaken(MonoBehaviour mb)
