@@ -477,9 +477,11 @@ public abstract class Ad : MonoBehaviour
 		{
 			DEBUG("Ad Pix ERROR: " + wwwMain.error);
 
-			// If the image fails, the same ad still counts as loaded when it has text.
+			// If the image fails, the same ad still counts as loaded when it has text. The image is
+			// dropped, so the text is drawn.
 			if (nextAdInfo.hasText)
 			{
+				nextAdInfo.adPixUrl = string.Empty;
 				nextAdInfo.step = AdInfo.STEP.ok;
 				if (onAdSucceededToLoadAD != null)
 					onAdSucceededToLoadAD(this, nextAdInfo.adNextTime, "PIX NOK BUT TEXT OK");
@@ -524,6 +526,8 @@ public abstract class Ad : MonoBehaviour
 			{
 				DEBUG("Ad request NO ERROR: " + wwwMain.text);
 				nextAdInfo.InitDicoAdWithXML(wwwMain.text);
+				// A text ad takes the preferred rect. A picture's own size replaces it once loaded.
+				nextAdInfo.pixRect = ComputeRect((int) (preferredRelRect.width * Screen.width), (int) (preferredRelRect.height * Screen.height), nextAdInfo.adMaxScale);
 				
 				if (!string.IsNullOrEmpty(nextAdInfo.adError))
 				{

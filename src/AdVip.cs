@@ -44,7 +44,9 @@ public class AdVip : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		AdVipRequest();
+		// Sent at each start until a success has been recorded.
+		if (!PlayerPrefs.HasKey("ADVIP"))
+			AdVipRequest();
 	}
 	
 	// Update is called once per frame

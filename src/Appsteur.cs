@@ -25,7 +25,9 @@ public class Appsteur : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		AppsteurRequest(false);
+		// Sent at each start until a success has been recorded.
+		if (!PlayerPrefs.HasKey("APPSTEUR"))
+			AppsteurRequest(false);
 	}
 	
 	// Update is called once per frame

@@ -154,8 +154,9 @@ public class PlayersManager : MonoBehaviour
 		set 
 		{ 
 			string keyA = "BESTSCORE_"+this.currentPlayer+"_"+((GAMEDIFFICULTY)this.currentDifficulty);
-			// Only a larger value is kept; the hash is rebuilt from the stored value either way.
-			PlayerPrefs.SetInt(keyA, Mathf.Max(PlayerPrefs.GetInt(keyA), value));
+			// Only a value larger than the checked best (negative when tampered) is kept; the hash is
+			// rebuilt from the stored value either way.
+			PlayerPrefs.SetInt(keyA, Mathf.Max(currentPlayerBestScore, value));
 			PlayerPrefs.SetString("BESTSCORE_HMAC_"+this.currentPlayer+"_"+((GAMEDIFFICULTY)this.currentDifficulty), GarlezoManager.manager.getMd5Hash(this.hmacMd5Key, MeliMelo(PlayerPrefs.GetInt(keyA).ToString())));
 		}
 	}

@@ -148,8 +148,8 @@ public class Publicity : MonoBehaviour {
 		if(scrollBanner)
 			newMatPub.mainTextureOffset += new Vector2(Time.deltaTime * scrollSpeed, 0.0f);
 		
-		//click on ad
-		if(clickableBanner && Input.GetMouseButtonUp(0))
+		//click on ad, only where a band is shown (outside the game view)
+		if(clickableBanner && Input.GetMouseButtonUp(0) && !GameCameraPixelRect().Contains(Input.mousePosition))
 		{
 			Ray ray = new Ray(cameraPub.transform.position, cameraPub.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10.0f)));
 			foreach(CreateQuadMesh cqm in banners)

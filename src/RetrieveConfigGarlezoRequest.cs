@@ -34,7 +34,8 @@ public class RetrieveConfigGarlezoRequest : MonoBehaviour
 				Debug.Log("ERROR Garlezo Config: " + wwwMain.text + "    error: " + wwwMain.error);
 				GarlezoManager.manager.DebugString += "\nRETRIEVE CONFIG GARLEZO REQUEST ERROR: " + wwwMain.error;
 				GarlezoManager.manager.TemporaryMessage(LANG.manager.TEXT("SERVICE_NON_AVAILABLE") + " " + LANG.manager.TEXT("TRY_LATER"), 2);
-				// Lets the menu button appear even after failure, so it never stays disabled.
+				// Falls back to the offline texts and lets the menu button appear, so it never stays disabled.
+				GarlezoManager.manager.activateGarlezo = false;
 				GarlezoManager.manager.canDisplayMenuButton = true;
 			}
 		}

@@ -26,6 +26,8 @@ public class URLObj : MonoBehaviour
 	public void SetMyURL(string url)
 	{
 		webPageURL = url;
+		// Only the last address's parameters are held.
+		dicoURLQueryString.Clear();
 		
 		if(!string.IsNullOrEmpty(url))
 		{
@@ -43,9 +45,8 @@ public class URLObj : MonoBehaviour
 					// Pairs with no '=' or with several are skipped.
 					if (queryPairElements.Length == 2)
 					{
-						// Add throws if a name repeats, including on a second call with the same
-						// address.
-						dicoURLQueryString.Add(queryPairElements[0], queryPairElements[1]);
+						// A repeated name keeps its last value.
+						dicoURLQueryString[queryPairElements[0]] = queryPairElements[1];
 					}
 				}
 			}

@@ -76,7 +76,8 @@ public class AdTests
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "menu.png")));
 	}
 
-	// A folder as ad server: the splash answers an error, game over no ad, the menu an ad of text only.
+	// A folder as ad server: the splash answers an error, game over no ad, the menu an ad of text
+	// only, then one whose picture fails; each text is a button in the ad's preferred rect.
 	[Fact]
 	public void ErrorAnswersSkipTheSplashAndTextOnlyAdIsAButton()
 	{
@@ -90,9 +91,13 @@ public class AdTests
 		Assert.True(Application.loadedLevel >= 2);
 		Play.Do("run 1");
 		Assert.False(GameObject.Find("AdGameOver").GetComponent<AdGameOver>().currAdInfo.isOK);
-		Assert.Contains("draw button \"PLAY MORE GAMES\"", Play.Screen);
-		Play.Do("click PLAY MORE GAMES");
+		Assert.Contains("draw button \"PLAY MORE GAMES\" (0, 256, 480, 64)", Play.Screen);
+		Play.Do("click 240 290");
 		Assert.Equal("http://example.org/more", Application.openedURLs.Last());
+		File.WriteAllText(folder + "/ads/Menu.xml", "<Ad>\n<CreaURL>file://" + folder + "/ads/missing.png</CreaURL>\n<Text>Try caves</Text>\n</Ad>");
+		Play.Do("run 31");
+		Assert.Contains("draw button \"TRY CAVES\" (0, 256, 480, 64)", Play.Screen);
+		Assert.DoesNotContain("draw texture", Play.Screen);
 	}
 
 	[Fact]

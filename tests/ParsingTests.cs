@@ -41,24 +41,20 @@ public class ParsingTests
 	}
 
 	[Fact]
-	public void WebPageQueryKeepsWellFormedPairsOnly()
+	public void WebPageQueryKeepsWellFormedPairsOfTheLastAddressOnly()
 	{
 		Play.Start();
-		URLObj withQuery = null, withoutQuery = null;
-		UnityEngine.Engine.Build(() =>
-		{
-			withQuery = Levels.Add<URLObj>(Levels.Obj("WithQuery"));
-			withoutQuery = Levels.Add<URLObj>(Levels.Obj("WithoutQuery"));
-		});
-		withQuery.SetMyURL("http://example.org/page?player=Ann&flag&level=2&a=b=c");
-		Assert.Equal("Ann", Play.Call(withQuery, "GetParameter", "player"));
-		Assert.Equal("2", Play.Call(withQuery, "GetParameter", "level"));
-		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "flag"));
-		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "a"));
-		Assert.Equal(string.Empty, Play.Call(withQuery, "GetParameter", "missing"));
-		withoutQuery.SetMyURL("http://example.org/page");
-		Assert.Equal("http://example.org/page", withoutQuery.webPageURL);
-		Assert.Equal(string.Empty, Play.Call(withoutQuery, "GetParameter", "player"));
+		URLObj page = null;
+		UnityEngine.Engine.Build(() => page = Levels.Add<URLObj>(Levels.Obj("Page")));
+		page.SetMyURL("http://example.org/page?player=Ann&flag&level=2&a=b=c&level=3");
+		Assert.Equal("Ann", Play.Call(page, "GetParameter", "player"));
+		Assert.Equal("3", Play.Call(page, "GetParameter", "level"));
+		Assert.Equal(string.Empty, Play.Call(page, "GetParameter", "flag"));
+		Assert.Equal(string.Empty, Play.Call(page, "GetParameter", "a"));
+		Assert.Equal(string.Empty, Play.Call(page, "GetParameter", "missing"));
+		page.SetMyURL("http://example.org/page");
+		Assert.Equal("http://example.org/page", page.webPageURL);
+		Assert.Equal(string.Empty, Play.Call(page, "GetParameter", "player"));
 	}
 
 	[Fact]
@@ -92,6 +88,10 @@ public class ParsingTests
 		Assert.NotNull(Play.Requested("/track/missing.txt?data="));
 		Assert.False(PlayerPrefs.HasKey("APPSTEUR"));
 		Assert.Null(GameObject.Find("Appsteur"));
+		// The next start sends again only the report that failed.
+		Play.ToMenu(sameData: true);
+		Assert.NotNull(Play.Requested("/track/appsteur.txt?data="));
+		Assert.Null(Play.Requested("/track/advip.txt"));
 	}
 
 	[Fact]
@@ -121,5 +121,8 @@ public class ParsingTests
 		Assert.Null(Play.Requested("partner.xml"));
 		Assert.False(PlayerPrefs.HasKey("ADVIP"));
 		Assert.Null(GameObject.Find("AdVipFailing"));
+		Play.ToMenu(sameData: true);
+		Assert.NotNull(Play.Requested("/track/advip.txt"));
+		Assert.Null(Play.Requested("/track/appsteur.txt"));
 	}
 }

@@ -29,7 +29,7 @@ public class PlayersTests
 	}
 
 	[Fact]
-	public void ScoresAreSignedPerPlayerAndDifficultyAndATamperedBestReadsNegative()
+	public void ScoresAreSignedPerPlayerAndDifficultyAndATamperedBestReadsNegativeUntilTheNextScore()
 	{
 		Play.ToMenu();
 		PlayersManager players = PlayersManager.manager;
@@ -45,6 +45,8 @@ public class PlayersTests
 		Assert.Equal(200, players.currentPlayerLatestScore);
 		PlayerPrefs.SetInt("BESTSCORE_Ann_none", 900);
 		Assert.Equal(-900, players.currentPlayerBestScore);
+		players.currentPlayerBestScore = 300;
+		Assert.Equal(300, players.currentPlayerBestScore);
 		PlayerPrefs.SetInt("LATESTSCORE_Ann_none", 800);
 		Assert.Equal(-800, players.currentPlayerLatestScore);
 		players.currentDifficulty = (int)PlayersManager.GAMEDIFFICULTY.easy;
@@ -53,6 +55,6 @@ public class PlayersTests
 		Assert.Equal(100, PlayerPrefs.GetInt("BESTSCORE_Ann_easy"));
 		players.currentPlayer = "Bob";
 		Assert.Equal(0, players.currentPlayerBestScore);
-		Assert.Equal(900, PlayerPrefs.GetInt("BESTSCORE_Ann_none"));
+		Assert.Equal(300, PlayerPrefs.GetInt("BESTSCORE_Ann_none"));
 	}
 }

@@ -60,9 +60,11 @@ public class PromotionTests
 		Assert.False(PlayerPrefs.HasKey("INFOSKLOOB_0"));
 		Assert.Contains("button GarlezoMenuButton(Clone) \"Win prizes\"\n", Play.Screen);
 		Assert.DoesNotContain("FacebookButton", Play.Screen);
+		// A failing config after a good access falls back to the offline texts.
 		ToMenuAnswering(Folder(), "garlezo/config.xml", "<html>busy</html>");
-		Assert.True(GarlezoManager.manager.activateGarlezo);
+		Assert.False(GarlezoManager.manager.activateGarlezo);
 		Assert.Null(Play.Requested("infos.xml"));
+		Assert.Contains(MenuButtonWithOfflineText, Play.Screen);
 	}
 
 	[Fact]

@@ -114,4 +114,12 @@ public class RunTests
 		Play.Do("tap ContinueButton");
 		Assert.Equal(GameManager.STEPS.gameOver, GameManager.manager.step);
 	}
+
+	[Fact]
+	public void AClickWhereAHiddenPublicityBandLiesOpensNothing()
+	{
+		Play.ToRun();
+		Play.Do("click 240 5");
+		Assert.Empty(Application.openedURLs);
+	}
 }
