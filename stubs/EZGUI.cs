@@ -67,7 +67,7 @@ public class UIScrollList : MonoBehaviour
 
 public class UIPanelManager : MonoBehaviour
 {
-	public enum MENU_DIRECTION { Auto, Forwards, Backwards }
+	public enum MENU_DIRECTION { Auto }
 	public string CurrentPanel { get; private set; }
 
 	public void BringIn(string panelName, MENU_DIRECTION direction)

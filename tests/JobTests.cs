@@ -1,6 +1,8 @@
 // One test for each job of the game, driven through the player's levels as a person's input does.
+using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -63,13 +65,12 @@ public class JobTests
 	[Fact]
 	public void ScoresPanelMergesRemoteAndLocalScoresHighestFirst()
 	{
-		Play.ToMenu();
-		Play.AddPlayer("Ann");
-		PlayersManager.manager.currentPlayer = "Ann";
-		PlayersManager.manager.currentPlayerBestScore = 8000;
-		Play.Do("tap BackButton", "tap ScoresButton");
-		string[] items = Play.Screen.Split('\n').Where(l => l.StartsWith("item ScoreItem")).ToArray();
-		Assert.Equal(new[] { "Zoe (K) 12000", "Hugo (K) 9500", "Ann 8000", "Lina (K) 7200" }, items.Select(l => l.Split('"')[1]));
+		Play.ToRun();
+		Play.Do("run 60");
+		string ann = "Ann " + GameManager.manager.score / 10 * 10;
+		Play.Do("tap MenuButton", "run 0.1", "tap ScoresButton");
+		string[] items = Play.Screen.Split('\n').Where(l => l.StartsWith("item ScoreItem")).Select(l => l.Split('"')[1]).ToArray();
+		Assert.Equal(new[] { "Zoe (K) 12000", "Hugo (K) 9500", "Lina (K) 7200", ann }.OrderByDescending(item => int.Parse(item.Split(' ').Last())), items);
 	}
 
 	[Fact]
@@ -194,10 +195,18 @@ public class JobTests
 		Play.ToMenu();
 		Assert.Equal(1, PlayerPrefs.GetInt("APPSTEUR"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ADVIP"));
-		Assert.Single(WWW.requested, url => url.Contains("/track/appsteur.txt?data="));
+		// Appsteur's report and signature travel as URL-encoded base64.
+		string report = WWW.requested.Single(url => url.Contains("/track/appsteur.txt?data="));
+		Assert.Matches("data=[A-Za-z0-9%]+&sign=[A-Za-z0-9%]+$", report);
+		string[] data = report.Split('?')[1].Split('&').Select(pair => Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(pair.Split('=', 2)[1])))).ToArray();
 		string udid = iPhoneSettings.uniqueIdentifier;
-		Assert.EndsWith("&udid=" + udid + "&partner=ADVIP&reply=true&hash=" + Play.Md5(udid + "_true_ADVIP:advip-key").ToLower(), Play.Requested("partner.xml"));
+		Assert.Equal("&udid=" + udid + "&app_id=tunnel&model=iPhone&version=4.3", data[0]);
+		Assert.Equal(Play.Md5(data[0] + ":appsteur-key").ToLower(), data[1]);
+		Assert.Equal(Play.Server.Url + "/track/advip.txt?app=tunnel&udid=" + udid + "&ref=garlezo", Play.Requested("/track/advip.txt"));
+		Assert.EndsWith("/garlezo/partner.xml?platform=iPhone&game=Tunnel&version=1.0&lang=EN&udid=" + udid + "&partner=ADVIP&reply=true&hash=" + Play.Md5(udid + "_true_ADVIP:advip-key").ToLower(), Play.Requested("partner.xml"));
 		Assert.Null(GameObject.Find("Appsteur"));
+		Play.ToMenu(sameData: true);
+		Assert.Null(Play.Requested("/track/"));
 	}
 
 	[Fact]

@@ -1,24 +1,13 @@
-// The game's own text handling: the XML parser, the web page's query, the language texts and the
-// tracking requests as the servers receive them.
+// The game's own text handling: the XML parser, the web page's query, the language texts, and the
+// tracking requests' failing and odd replies.
 using System;
 using System.Linq;
-using System.Text;
 using TinyXmlParser;
 using UnityEngine;
 using Xunit;
 
 public class ParsingTests
 {
-	static string Decode(string urlEncodedBase64)
-	{
-		return Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(urlEncodedBase64)));
-	}
-
-	static string Parameter(string url, string name)
-	{
-		return url.Split('?')[1].Split('&').Single(pair => pair.StartsWith(name + "=")).Substring(name.Length + 1);
-	}
-
 	[Fact]
 	public void XmlParserReadsAttributesChildrenAndRawTextAndKeepsCommentsAsEmptyNodes()
 	{
@@ -74,14 +63,9 @@ public class ParsingTests
 	}
 
 	[Fact]
-	public void AppsteurSendsItsReportAsEncodedBase64WithASignatureAndFlagsOnlySuccess()
+	public void AppsteurThatFailsSetsNoFlagAndIsSentAgainAtTheNextStart()
 	{
 		Play.ToMenu();
-		string url = WWW.requested.Single(request => request.Contains("/track/appsteur.txt?"));
-		string data = Parameter(url, "data"), sign = Parameter(url, "sign");
-		Assert.Matches("^[A-Za-z0-9%]+$", data + sign);
-		Assert.Equal("&udid=" + iPhoneSettings.uniqueIdentifier + "&app_id=tunnel&model=iPhone&version=4.3", Decode(data));
-		Assert.Equal(Play.Md5(Decode(data) + ":appsteur-key").ToLower(), Decode(sign));
 		PlayerPrefs.DeleteKey("APPSTEUR");
 		UnityEngine.Engine.Build(() => Levels.Add<Appsteur>(Levels.Obj("Appsteur"), appsteur => { appsteur.appID = "tunnel"; appsteur.AppSteur_TrackingURL = Play.Server.Url + "/track/missing.txt?data={0}&sign={1}"; appsteur.AppSteur_Key = "appsteur-key"; }));
 		Play.Do("run 0.5");
@@ -95,13 +79,10 @@ public class ParsingTests
 	}
 
 	[Fact]
-	public void AdVipTracksThenSendsThePartnerReplyWithItsHash()
+	public void AdVipPassesAnOddTrackingReplyOnEmptyAndAFailingOneIsSentAgainAtTheNextStart()
 	{
 		Play.ToMenu();
 		string udid = iPhoneSettings.uniqueIdentifier;
-		Assert.Equal(Play.Server.Url + "/track/advip.txt?app=tunnel&udid=" + udid + "&ref=garlezo", Play.Requested("/track/advip.txt"));
-		Assert.StartsWith(Play.Server.Url + "/garlezo/partner.xml?platform=iPhone&game=Tunnel&version=1.0&lang=EN&udid=", Play.Requested("partner.xml"));
-		WWW.requested.Clear();
 		PlayerPrefs.DeleteKey("ADVIP");
 		// A tracking reply that is neither "true" nor "false" is passed on empty.
 		UnityEngine.Engine.Build(() => Levels.Add<AdVip>(Levels.Obj("AdVipOther"), adVip =>

@@ -14,27 +14,53 @@ public class SceneTests
 		return new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, normals = new Vector3[3], uv = new Vector2[3], triangles = new[] { 0, 1, 2 } };
 	}
 
-	[Fact]
-	public void SceneComponentsNoLevelHoldsWorkOnTheEngine()
+	// Placed on the engine stand-in: the level's objects are built, then woken.
+	static void Host(Action compose)
 	{
 		Play.Start();
-		RotateAroundAxis rotate = null; CubeRotator cube = null; FadeAway fade = null; IncreaseGOScale grow = null; GlowEffect glow = null;
-		MeshMerger merger = null; FitBackgroundPixToScreen background = null; GameObject door = null, level1Only = null;
+		Engine.Build(compose);
+	}
+
+	[Fact]
+	public void PlacedCubeRotatorTogglesFadeAwayFadesAndCameraGlowFlashesOnce()
+	{
+		CubeRotator cube = null; FadeAway fade = null; GlowEffect glow = null;
 		bool faded = false;
-		StringWriter log = new StringWriter();
-		Engine.Build(() =>
+		Host(() =>
 		{
-			GameObject cameraObject = Levels.Obj("Main Camera");
-			cameraObject.tag = "MainCamera";
-			Levels.Add<Camera>(cameraObject, c => c.orthographicSize = 4);
-			rotate = Levels.Add<RotateAroundAxis>(Levels.Obj("Rotating"), r => { r.axis = RotateAroundAxis.AXIS.Y; r.speed = Mathf.PI / 2; });
 			cube = Levels.Add<CubeRotator>(Levels.Obj("Cube"));
 			GameObject fading = Levels.Obj("Fading");
 			Levels.Add<MeshRenderer>(fading, r => r.material = new Material("Fading"));
 			fade = Levels.Add<FadeAway>(fading, f => f.speed = 2);
-			grow = Levels.Add<IncreaseGOScale>(Levels.Obj("Growing"), i => { i.maxScaleCoef = 1; i.duration = 1; });
+			GameObject cameraObject = Levels.Obj("Camera");
 			glow = Levels.Add<GlowEffect>(cameraObject, g => g.enabled = false);
 			Levels.Add<BlitzCameraGlow>(cameraObject, b => { b.duration = 1; b.maxGlowIntensity = 2; });
+		});
+		fade.onFadeAwayOver += () => faded = true;
+		fade.ResetMaterialAlpha();
+		Play.Do("run 0.5");
+		Assert.Equal(2, glow.glowIntensity, 1);
+		Play.Do("run 0.6");
+		float angle = cube.transform.localEulerAngles.z;
+		Assert.InRange(angle, 16, 17);
+		Assert.True(faded);
+		Assert.Equal(0, fade.renderer.material.color.a);
+		Assert.False(glow.enabled);
+		Assert.Null(glow.GetComponent<BlitzCameraGlow>());
+		cube.togglePauseRotation();
+		Play.Do("run 1");
+		Assert.Equal(angle, cube.transform.localEulerAngles.z);
+	}
+
+	[Fact]
+	public void PlacedMeshMergerMergesAndBackgroundFitsTheCamera()
+	{
+		MeshMerger merger = null; FitBackgroundPixToScreen background = null;
+		Host(() =>
+		{
+			GameObject cameraObject = Levels.Obj("Main Camera");
+			cameraObject.tag = "MainCamera";
+			Levels.Add<Camera>(cameraObject, c => c.orthographicSize = 4);
 			merger = Levels.Add<MeshMerger>(Levels.Obj("Merged"));
 			for (int i = 0; i < 2; i++)
 			{
@@ -43,41 +69,37 @@ public class SceneTests
 				Levels.Add<MeshRenderer>(part, r => r.material = new Material("Part"));
 			}
 			background = Levels.Add<FitBackgroundPixToScreen>(Levels.Obj("Background"));
+		});
+		Play.Do("run 0.1");
+		Assert.Equal(new Vector3(4 * 1.5f / 5, 1, 4 / 5f).ToString(), background.transform.localScale.ToString());
+		merger.Merge();
+		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles);
+		Assert.Equal(6, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.vertexCount);
+		Assert.All(merger.GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
+	}
+
+	[Fact]
+	public void PlacedLifeCycleButtonsLevelBoundObjectAndObstacleDoTheirJobs()
+	{
+		GameObject door = null, level1Only = null;
+		StringWriter log = new StringWriter();
+		Host(() =>
+		{
 			door = Levels.Obj("Door");
 			Levels.Add<LifeCycleTest>(Levels.Obj("LifeCycle"), l => l.door = door);
 			level1Only = Levels.Obj("Level1Only");
 			UnityEngine.Object.DontDestroyOnLoad(level1Only);
 			Levels.Add<DestroyGOWhenLevelLoaded>(level1Only, d => d.loadedLevel = 1);
-			Levels.Add<SphereCollider>(Levels.Obj("Obstacle"));
 			Levels.Add<SphereCollider>(Levels.Obj("Ball"));
-			Levels.Add<DetectBallObstacleCollision>(GameObject.Find("Obstacle"));
+			GameObject obstacle = Levels.Obj("Obstacle");
+			Levels.Add<SphereCollider>(obstacle);
+			Levels.Add<DetectBallObstacleCollision>(obstacle);
 		});
-		fade.onFadeAwayOver += () => faded = true;
-		fade.ResetMaterialAlpha();
 		TextWriter console = Console.Out;
 		Console.SetOut(log);
-		Play.Do("run 0.5");
+		Play.Do("run 0.1");
 		Console.SetOut(console);
 		Assert.Contains("COLLISION", log.ToString());
-		Assert.Equal(1 + Mathf.Sqrt(0.47f), grow.transform.localScale.x, 1);
-		Assert.Equal(2, glow.glowIntensity, 1);
-		Play.Do("run 0.6");
-		Assert.Equal(1, rotate.transform.forward.x, 1);
-		float angle = cube.transform.localEulerAngles.z;
-		Assert.InRange(angle, 16, 17);
-		Assert.True(faded);
-		Assert.Equal(0, fade.renderer.material.color.a);
-		Assert.True(grow == null);
-		Assert.False(glow.enabled);
-		Assert.Null(glow.GetComponent<BlitzCameraGlow>());
-		Assert.Equal(new Vector3(4 * 1.5f / 5, 1, 4 / 5f).ToString(), background.transform.localScale.ToString());
-		cube.togglePauseRotation();
-		Play.Do("run 1");
-		Assert.Equal(angle, cube.transform.localEulerAngles.z);
-		merger.Merge();
-		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles);
-		Assert.Equal(6, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.vertexCount);
-		Assert.All(merger.GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
 		Play.Do("click Desactivate");
 		Assert.False(door.active);
 		Play.Do("click Activate");
@@ -88,7 +110,7 @@ public class SceneTests
 	}
 
 	[Fact]
-	public void SceneComponentsOfTheRunWork()
+	public void InTheRunNearObjectsFadeAnotherPlayersScoreIsLaidOutAndTheScoreTextGrows()
 	{
 		Play.ToRun();
 		Play.Do("send GameManager BackButtonHasBeenHit", "run 0.5");
@@ -120,20 +142,29 @@ public class SceneTests
 		Assert.Equal(0.55f * 8, other.fondNumber.localScale.x, 3);
 		Assert.Equal(0.55f * 8, other.K.localPosition.x, 3);
 		Assert.Equal(new Vector2(0, 1).ToString(), other.K.GetComponent<MeshFilter>().sharedMesh.uv[0].ToString());
+		// The ScoreCoef text grows for its duration.
+		GameManager.manager.SendMessage("HitXtraTime", 50f);
+		Play.Do("run 0.5");
+		Assert.Equal(1 + Mathf.Sqrt(0.47f), GameObject.Find("ScoreCoef(Clone)").transform.localScale.x, 1);
 	}
 
 	[Fact]
-	public void SceneComponentsOfTheMenuAndTheFirstLevelWork()
+	public void InTheMenuValuesSlideSizesReadMessagesStackTheBallTurnsAndArrowsScroll()
 	{
 		Play.ToMenu();
 		Assert.Equal(5f / 9, SlidingValues.manager.getSlideValue(0.5f), 3);
 		Assert.Equal(1, SlidingValues.manager.getSlideValue(2));
 		Assert.Equal(new Vector2(200, 60).ToString(), SizesManager.manager.Size(SizesManager.TYPE.logoGarlezo).ToString());
+		Transform ball = GameObject.Find("BallForGUI(Clone)").transform;
+		Vector3 forward = ball.forward;
 		GarlezoManager.manager.TemporaryMessage("one", 1);
+		Play.Do("run 0.1");
 		GarlezoManager.manager.TemporaryMessage("two", 1);
 		Play.Do("run 0.1");
 		TemporaryMessage[] messages = UnityEngine.Object.FindObjectsOfType(typeof(TemporaryMessage)) as TemporaryMessage[];
-		Assert.Equal(new[] { 20f, 20f }, messages.Select(m => m.transform.position.y));
+		Assert.Equal(new[] { "one 0", "two 20" }, messages.Select(m => m.text + " " + m.transform.position.y));
+		// The menu's ball turns half a radian a second about its y axis.
+		Assert.Equal(Math.Cos(0.1), Vector3.Dot(forward, ball.forward), 3);
 		Play.Do("tap MoreGamesButton");
 		Assert.Equal(-50, GameObject.Find("LeftArrow").transform.localPosition.x);
 		Assert.Equal(250, GameObject.Find("RightArrow").transform.localPosition.x);
@@ -185,8 +216,8 @@ public class SceneTests
 	[Fact]
 	public void IntersticielShowsTheSplashAdAndOpensItsLink()
 	{
-		Play.Start();
-		Play.Do("click English", "run 0.1");
+		// Hosted in the menu, where nothing else loads the next level.
+		Play.ToMenu();
 		Engine.Build(() => Levels.Add<Intersticiel>(Levels.Obj("Intersticiel"), i =>
 		{
 			i.turningArrowPrefab = Levels.Prefab("TurningArrow", go => { });
@@ -200,6 +231,6 @@ public class SceneTests
 		Play.Do("click 10 10");
 		Assert.Equal(Play.Server.Url + "/ads/click-splash.html", Application.openedURLs.Single());
 		Play.Do("run 2");
-		Assert.True(Application.loadedLevel >= 2);
+		Assert.Equal("Tunnel", Application.loadedLevelName);
 	}
 }

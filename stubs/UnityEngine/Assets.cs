@@ -8,9 +8,9 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
-	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+	public enum ScaleMode { StretchToFill }
+	public enum ImagePosition { ImageLeft, ImageAbove }
+	public enum ThreadPriority { High }
 
 	public class Texture : Object
 	{

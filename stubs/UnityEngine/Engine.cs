@@ -386,7 +386,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, IPhonePlayer }
+	public enum RuntimePlatform { IPhonePlayer }
 
 	public static class Application
 	{

@@ -67,7 +67,6 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, GUIContent content) { Record("label", content, position); }
-		public static void Label(Rect position, string text) { Record("label", new GUIContent(text), position); }
 		public static bool Button(Rect position, GUIContent content) { return Pressed(content, position); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Pressed(content, position); }
 		public static void DrawTexture(Rect position, Texture image) { Record("texture", new GUIContent(image), position); }

@@ -57,7 +57,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) { this.name = name; AddComponent<Transform>(); Engine.Register(this); }
 
 		public Transform transform { get { return (Transform)components[0]; } }
@@ -179,7 +178,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.time + time, order = Engine.order++ }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(p => p.owner == (object)this && p.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -233,7 +231,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }

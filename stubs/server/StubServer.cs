@@ -1,6 +1,5 @@
 // Stand-in: a loopback HTTP server that serves the answers of the promotion, ad, catalogue, social and tracking servers from files.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -10,7 +9,6 @@ using System.Threading;
 public class StubServer
 {
 	public string Url;
-	public List<string> Requests = new List<string>();
 	private HttpListener listener;
 	private string root;
 
@@ -53,10 +51,6 @@ public class StubServer
 	private void Answer(HttpListenerContext context)
 	{
 		string request = context.Request.RawUrl;
-		lock (Requests)
-		{
-			Requests.Add(request);
-		}
 		Console.WriteLine("SERVER GET " + request);
 
 		string file = Path.Combine(root, context.Request.Url.AbsolutePath.TrimStart('/'));
