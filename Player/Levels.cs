@@ -399,7 +399,7 @@ public static class Levels
 			Add<ParticleRenderer>(particles, r => r.material = new Material("Particles"));
 			b.listBallColorAnimation = Enum.GetValues<ColorsCombining.COLOR>().Select(c => new Ball.BallColorAnimation { color = c, mainTintColor = Color.white, colorAnimation = new Color[0] }).ToList();
 		});
-		Add<ManageBallSound>(ballObject, m => { m.audioSource = Add<AudioSource>(Obj("BALLROLL", ballObject), a => { a.playOnAwake = true; a.loop = true; }); m.minPitch = 0.8f; m.maxPitch = 1.5f; });
+		Add<ManageBallSound>(ballObject, m => { m.audioSource = Sound(ballObject, "BALLROLL"); m.audioSource.playOnAwake = true; m.audioSource.loop = true; m.minPitch = 0.8f; m.maxPitch = 1.5f; });
 
 		GameObject hud = Obj("HUD");
 		GameObject scoreCoefPrefab = Prefab("ScoreCoef", go =>

@@ -130,13 +130,17 @@ namespace UnityEngine
 					if ((a != null && all[j].Touches(a)) || (a == null && b != null && all[i].Touches(b)))
 						now.Add(all[i].instanceId < all[j].instanceId ? (all[i], all[j]) : (all[j], all[i]));
 				}
-			// A pair is delivered only while neither is on "ignore Collisions": a hit earlier in
-			// the step may have moved it there.
+			// Delivered only while neither is on "ignore Collisions": a hit earlier in the step may
+			// have moved it there.
+			void Enter(Collider to, Collider other)
+			{
+				if (to.gameObject.layer != ignored && other.gameObject.layer != ignored) to.gameObject.Deliver("OnTriggerEnter", other);
+			}
 			foreach ((Collider, Collider) pair in now)
 			{
 				if (touching.Contains(pair)) continue;
-				foreach ((Collider, Collider) way in new[] { pair, (pair.Item2, pair.Item1) })
-					if (pair.Item1.gameObject.layer != ignored && pair.Item2.gameObject.layer != ignored) way.Item1.gameObject.Deliver("OnTriggerEnter", way.Item2);
+				Enter(pair.Item1, pair.Item2);
+				Enter(pair.Item2, pair.Item1);
 			}
 			touching = now;
 		}
