@@ -34,9 +34,16 @@ public class ActivateSocialNetRequest : MonoBehaviour {
 		{
 			WWW wwwMain = new WWW(url);
 			yield return wwwMain;
+			// The answer reads as the debug file does: the activation flag, then the settings.
 			if(string.IsNullOrEmpty(wwwMain.error) && wwwMain.text.Contains("<GARLEZO>"))
 			{
-				SendMessageUpwards("ActivateSocialNet", wwwMain.text, SendMessageOptions.DontRequireReceiver);
+				TinyXmlParser.XmlDocument xmlDoc = new TinyXmlParser.XmlDocument();
+				xmlDoc.LoadXml(wwwMain.text);
+				int activate;
+				if(int.TryParse(xmlDoc.FirstChild.ChildNodes[0].Text, out activate) && activate == 1)
+				{
+					SendMessageUpwards("ActivateSocialNet", xmlDoc.FirstChild.ChildNodes[1].Text, SendMessageOptions.DontRequireReceiver);
+				}
 			}
 		}
 		Destroy(gameObject);

@@ -103,10 +103,9 @@ public abstract class Ad : MonoBehaviour
 			get
 			{ 
 				float val = defaultDisplayTime;
-				// float.TryParse sets val to 0 when the text does not parse, so the default is
-				// kept only when the key is absent.
-				if (dicoAd.ContainsKey("DispTime"))
-					float.TryParse(dicoAd["DispTime"], out val);
+				// The default is kept when the key is absent or its text does not parse.
+				if (dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], out val))
+					val = defaultDisplayTime;
 				
 				return val;
 			}
@@ -118,8 +117,8 @@ public abstract class Ad : MonoBehaviour
 				// -1 means the server gave no delay. AdManager then uses timeNextAttemptWhenError
 				// instead.
 				float val = -1;
-				if (dicoAd.ContainsKey("NxtAdTime"))
-					float.TryParse(dicoAd["NxtAdTime"], out val);
+				if (dicoAd.ContainsKey("NxtAdTime") && !float.TryParse(dicoAd["NxtAdTime"], out val))
+					val = -1;
 				
 				return val;
 			}
@@ -162,8 +161,8 @@ public abstract class Ad : MonoBehaviour
 			get
 			{
 				float val = defaultMaxScale;
-				if (dicoAd.ContainsKey("MaxScale"))
-					float.TryParse(dicoAd["MaxScale"], out val);
+				if (dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], out val))
+					val = defaultMaxScale;
 				
 				return val;
 			}
@@ -319,7 +318,7 @@ public abstract class Ad : MonoBehaviour
 			if (prevAdInfo.hasPix || prevAdInfo.hasText)
 			{
 				// calcul le rect de la pub précédente
-				Rect prevPixRect = currAdInfo.GetPartialRect(1f - currAdInfo.timerForDisplay);
+				Rect prevPixRect = prevAdInfo.GetPartialRect(1f - currAdInfo.timerForDisplay);
 				                 
 				if (prevAdInfo.hasPix)
 				{

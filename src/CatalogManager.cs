@@ -120,10 +120,13 @@ public class CatalogManager : MonoBehaviour {
 		
 		yield return wwwMain;
 		if (string.IsNullOrEmpty(wwwMain.error)){
-			// A fresh texture sized from the download receives the image. A failed load leaves
+			// A fresh texture sized from the download receives the image. Each read of the download's
+			// texture makes a new one, so it is read once and destroyed. A failed load leaves
 			// texture null, so a later call tries again.
-			catalog[indexInCatalog].texture=new Texture2D(wwwMain.texture.width,wwwMain.texture.height);
+			Texture2D downloaded=wwwMain.texture;
+			catalog[indexInCatalog].texture=new Texture2D(downloaded.width,downloaded.height);
 			wwwMain.LoadImageIntoTexture(catalog[indexInCatalog].texture);
+			Destroy(downloaded);
 			
 		}
 	}
@@ -135,7 +138,7 @@ public class CatalogManager : MonoBehaviour {
 			if(catalog[i].texture!=null) // already loaded
 				continue;
 			string[] splittedURL=catalog[i].urlPix.Split('/');
-			StartCoroutine(LoadTextureFromFile("file://"+saveDir+"/"+splittedURL[splittedURL.Length-1].Substring(0,splittedURL[splittedURL.Length-1].IndexOf('.'))+".png",i));
+			StartCoroutine(LoadTextureFromFile("file://"+saveDir+"/"+splittedURL[splittedURL.Length-1].Split('.')[0]+".png",i));
 		}
 	}
 	
@@ -149,8 +152,9 @@ public class CatalogManager : MonoBehaviour {
 		
 	public void BuildCatalog(){
 		Debug.Log("BuildCatalog ");			
+		// A catalogue without games is stored as empty strings and lists nothing.
 		if(!PlayerPrefs.HasKey("CATALOG_NAMES") || !PlayerPrefs.HasKey("CATALOG_URLSPIX")|| !PlayerPrefs.HasKey("CATALOG_URLSMARKET")
-			|| !PlayerPrefs.HasKey("CATALOG_DESCRIPTIONS"))
+			|| !PlayerPrefs.HasKey("CATALOG_DESCRIPTIONS") || PlayerPrefs.GetString("CATALOG_NAMES").Length==0)
 			return;
 			
 			string[] urlsPix=PlayerPrefs.GetString("CATALOG_URLSPIX").Split('|');
@@ -158,10 +162,9 @@ public class CatalogManager : MonoBehaviour {
 			string[] names=PlayerPrefs.GetString("CATALOG_NAMES").Split('|');
 			string[] description=PlayerPrefs.GetString("CATALOG_DESCRIPTIONS").Split('|');
 		
-		// The sum divided by 4 equals the name count when all four arrays match: 3,3,3,3 gives
-		// 12/4 = 3. With 3,3,2,3 it gives 11/4 = 2, so the method returns and leaves the current
-		// list untouched.
-		if((urlsPix.Length+ urlsMarket.Length+ names.Length+ description.Length)/4!=names.Length) {
+		// All four arrays must have one value per name. With 3,3,2,3 the method returns and leaves
+		// the current list untouched.
+		if(urlsPix.Length!=names.Length || urlsMarket.Length!=names.Length || description.Length!=names.Length) {
 			Debug.Log("BuildCatalog WRONG COUNT");
 			
 			Debug.Log(PlayerPrefs.GetString("CATALOG_URLSPIX"));
@@ -192,8 +195,9 @@ public class CatalogManager : MonoBehaviour {
 		for(int i=0;i<urlsPix.Length;i++) {
 			string[] splittedURL=urlsPix[i].Split('/');
 			// Uses the same filename rule as LoadTexturesFromFiles, so a fetched picture is later
-			// found on disk. One FetchPicture object is spawned for each missing file.
-			if(!File.Exists(saveDir+"/"+splittedURL[splittedURL.Length-1].Substring(0,splittedURL[splittedURL.Length-1].IndexOf('.'))+".png")) {
+			// found on disk: the last segment up to its first dot, if any. One FetchPicture object
+			// is spawned for each missing file.
+			if(!File.Exists(saveDir+"/"+splittedURL[splittedURL.Length-1].Split('.')[0]+".png")) {
 				GameObject go=Instantiate(goFetchPicture) as GameObject;
 				FetchPicture fp=go.GetComponent(typeof(FetchPicture)) as FetchPicture;
 				fp.url=urlsPix[i];

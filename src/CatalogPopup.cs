@@ -105,8 +105,8 @@ public class CatalogPopup : MonoBehaviour {
         if (Screen.height > Screen.width)
         {
             // Each frame the scroll moves part of the way toward an offset of tilt.y × 50, eased
-            // by deltaTime × 8.
-            scrollPosition = GUILayout.BeginScrollView(Vector3.Lerp(scrollPosition, scrollPosition + new Vector2(lowPassValue.y, 0.0f) * 50, Time.deltaTime * 8), GUILayout.Width(winWidth));
+            // by deltaTime × 8; in portrait the entries are stacked, so the list scrolls down.
+            scrollPosition = GUILayout.BeginScrollView(Vector3.Lerp(scrollPosition, scrollPosition + new Vector2(0.0f, lowPassValue.y) * 50, Time.deltaTime * 8), GUILayout.Width(winWidth));
         }
         else
         {
@@ -155,9 +155,8 @@ public class CatalogPopup : MonoBehaviour {
 
         GUILayout.FlexibleSpace();
 
-        // When width equals height, neither orientation branch matches, so the row is neither
-        // opened above nor closed here.
-        if (Screen.width > Screen.height)
+        // Closes the row opened above whenever the screen is not taller than wide.
+        if (Screen.height <= Screen.width)
         {
             GUILayout.EndHorizontal();
         }

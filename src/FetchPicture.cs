@@ -24,9 +24,8 @@ public class FetchPicture : MonoBehaviour {
 			byte[] png = wwwMain.texture.EncodeToPNG();
 			string[] spl = url.Split(new char[]{'/'});
 			string path = CatalogManager.manager.appDocumentsFolder;
-			// The cached file name is the last URL segment up to its first dot, plus ".png". A
-			// segment with no dot makes Substring throw.
-			path = path + "/" + spl[spl.Length-1].Substring(0,spl[spl.Length-1].IndexOf('.')) + ".png";
+			// The cached file name is the last URL segment up to its first dot, if any, plus ".png".
+			path = path + "/" + spl[spl.Length-1].Split('.')[0] + ".png";
 			FileStream cache = new FileStream (path, FileMode.Create);		
             cache.Write(png, 0, png.Length);
             cache.Close();

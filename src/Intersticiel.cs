@@ -91,16 +91,16 @@ public class Intersticiel : MonoBehaviour {
 			step = STEP.ok;
 			
 			float maxScale = defaultMaxScale;
-			if(dicoAd.ContainsKey("MaxScale"))
+			if(dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], out maxScale))
 			{
-				float.TryParse(dicoAd["MaxScale"], out maxScale);
+				maxScale = defaultMaxScale;
 			}			
 			pixRect = ComputeRect(pixAD.width, pixAD.height, maxScale);
 			
 			float dispTime = defaultDisplayTime;
-			if(dicoAd.ContainsKey("DispTime"))
+			if(dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], out dispTime))
 			{
-				float.TryParse(dicoAd["DispTime"], out dispTime);
+				dispTime = defaultDisplayTime;
 			}
 			Invoke("LoadNextLevel", dispTime);
 		}
@@ -118,6 +118,8 @@ public class Intersticiel : MonoBehaviour {
 		{
 			Debug.Log("Intersticiel Ad debug XML File: " + debugXML.text);
 			InitDicoAdWithXML(debugXML.text);
+			step = STEP.loadPIX;
+			StartCoroutine(RetrievePix());
 		}
 		else
 		{

@@ -151,7 +151,7 @@ public class Publicity : MonoBehaviour {
 		//click on ad, only where a band is shown (outside the game view)
 		if(clickableBanner && Input.GetMouseButtonUp(0) && !GameCameraPixelRect().Contains(Input.mousePosition))
 		{
-			Ray ray = new Ray(cameraPub.transform.position, cameraPub.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10.0f)));
+			Ray ray = new Ray(cameraPub.transform.position, cameraPub.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10.0f)) - cameraPub.transform.position);
 			foreach(CreateQuadMesh cqm in banners)
 			{
 				RaycastHit hit;

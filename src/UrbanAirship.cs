@@ -32,13 +32,14 @@ public class UrbanAirship : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unlike SocialNetManager, a second instance is not destroyed; it stays alive across scenes
-	/// while the static reference keeps pointing at the first.
+	/// As in SocialNetManager, a second instance destroys its own object.
 	/// </summary>
 	private void Awake () { 
 		// LifeCycle
 		if(!manager) {
 			manager = this;
+		} else {
+			Destroy(gameObject);
 		}
 		
 		DontDestroyOnLoad(gameObject);

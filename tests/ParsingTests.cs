@@ -27,6 +27,10 @@ public class ParsingTests
 		Assert.Equal("<LEAF>text</LEAF>", root["GROUP"].Text);
 		Assert.Equal("text", root["GROUP"]["LEAF"].Text);
 		Assert.Throws<Exception>(() => new XmlDocument().LoadXml(" <ROOT/>"));
+		// A value in single quotes is not read, and the parse goes on.
+		XmlDocument quoted = new XmlDocument();
+		Assert.True(System.Threading.Tasks.Task.Run(() => quoted.LoadXml("<ROOT a='1'><LEAF>text</LEAF></ROOT>")).Wait(5000));
+		Assert.Equal("text", quoted.FirstChild["LEAF"].Text);
 	}
 
 	[Fact]

@@ -37,6 +37,7 @@ namespace TinyXmlParser
 			{
 				XmlNode node = new XmlNode();
 				xmlString = DetectNodeAndGetAttributes(xmlString, ref node);
+				limitDepth--;
 				ChildNodes.Add(node);
 			}
 		}
@@ -53,8 +54,8 @@ namespace TinyXmlParser
 		/// </param>
 		private string DetectNodeAndGetAttributes(string xmlString, ref XmlNode node)
 		{	
-			// This counter is shared across the whole document and never reset. After 1000 nodes
-			// in total, parsing stops and returns empty.
+			// This counter holds the depth of the node being read: each caller takes it back down.
+			// Past 1000 nested nodes, parsing stops and returns empty.
 			if ((limitDepth++) == 1000)
 			{
 				return string.Empty;
@@ -127,8 +128,8 @@ namespace TinyXmlParser
 				// too early. A missing close tag gives -1, and Substring then throws.
 				int startEndTag = xmlString.IndexOf(endtag);
 				string rest = xmlString.Substring(end+1, startEndTag - end - 1);
-				// The trimmed string is discarded, so Text keeps its surrounding whitespace.
-				rest.Trim();
+				// Text keeps no surrounding whitespace.
+				rest = rest.Trim();
 				// Text holds the raw inner markup, child tags included.
 				node.Text = rest;
 				//detect child nodes inside this node
@@ -137,6 +138,7 @@ namespace TinyXmlParser
 				{
 					XmlNode childNode = new XmlNode();
 					rest = DetectNodeAndGetAttributes(rest, ref childNode);
+					limitDepth--;
 					node.ChildNodes.Add(childNode);
 				}
 
@@ -188,6 +190,11 @@ namespace TinyXmlParser
 							// Repeated attribute names make Dictionary.Add throw.
 							attrib = attrib.Substring(endAttribVal + 1); //jump forward and repeat
 						}
+					}
+					else
+					{
+						// A value without double quotes can't be read, so the rest of the tag is left.
+						break;
 					}
 				}
 				
