@@ -170,7 +170,7 @@ public class DoorsPattern : MonoBehaviour
 	
 	void ReadXmlDoorsPatterns()
 	{
-		string[] linesDoorPatterns = doorsPatternsDifficultyFile.text.Split('\n');
+		string[] linesDoorPatterns = doorsPatternsDifficultyFile.text.Trim().Split('\n');
 		// Every line must parse as an integer or int.Parse throws; the values are 1-based pattern
 		// numbers.
 		foreach( string l in linesDoorPatterns ) doorsPatternsDiffIndex.Add( int.Parse(l) );
@@ -194,7 +194,7 @@ public class DoorsPattern : MonoBehaviour
 				TinyXmlParser.XmlNode element = subTree.ChildNodes[i];
 				doorPattern.doors.Add( new DOOR(
 												(TYPE)(int.Parse(element.Attributes["type"])),
-												float.Parse(element.Attributes["angle"]),
+												float.Parse(element.Attributes["angle"], System.Globalization.CultureInfo.InvariantCulture),
 												int.Parse(element.Attributes["relative"]) == 1 ));
 			}
 			

@@ -1,6 +1,7 @@
 // The run's door sequence built from the patterns and the difficulty list, and the turn a relative
 // door takes from the previous one; DoorsPattern hosted on the engine stand-in.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,7 +43,7 @@ public class DoorsTests
 	[Fact]
 	public void SequenceFollowsTheDifficultyListWithShrinkingGapsAndReplays()
 	{
-		DoorsPattern doorsPattern = Host("2\n1\n2\n1",
+		DoorsPattern doorsPattern = Host("2\n1\n2\n1\n",
 			"<PATTERN>\n<DOOR type=\"1\" angle=\"0\" relative=\"0\"/>\n<DOOR type=\"2\" angle=\"45\" relative=\"1\"/>\n</PATTERN>",
 			"<PATTERN>\n<DOOR type=\"3\" angle=\"0\" relative=\"0\"/>\n</PATTERN>");
 		// Gaps: 10 at first, then 10 - 71 x 0.08 = 4.3 gives 4, then 10 - 77 x 0.08 = 3.8 clamped to 4;
@@ -60,6 +61,23 @@ public class DoorsTests
 		Assert.True(doorsPattern.currRelToPrevious);
 		doorsPattern.Init();
 		Assert.Equal(TYPE.demi, Read(doorsPattern, 61).Last());
+	}
+
+	[Fact]
+	public void FractionalAngleReadsTheSameOnACommaDevice()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			DoorsPattern doorsPattern = Host("1", "<PATTERN>\n<DOOR type=\"1\" angle=\"22.5\" relative=\"1\"/>\n</PATTERN>");
+			Read(doorsPattern, 61);
+			Assert.Equal(22.5f, doorsPattern.currAngle);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
