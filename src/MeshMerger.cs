@@ -1,7 +1,8 @@
 /*
  * Builds one mesh from every MeshFilter under this object, renders it with a SkinnedMeshRenderer
  * here, and hides the source renderers. The first pass sizes the combined arrays, and the second
- * copies data into them. Vertices stay in each source's local space.
+ * copies data into them. Vertices and normals are carried from each source's space into this
+ * object's.
  */
 using UnityEngine;
 
@@ -65,12 +66,12 @@ public class MeshMerger : MonoBehaviour {
 			
 			foreach(Vector3 v in meshFilter.mesh.vertices)
 			{
-				vertices[vertCount++] = v;
+				vertices[vertCount++] = transform.InverseTransformPoint(meshFilter.transform.TransformPoint(v));
 			}
 			
 			foreach(Vector3 n in meshFilter.mesh.normals)
 			{
-				normals[normalCount++] = n;
+				normals[normalCount++] = transform.InverseTransformDirection(meshFilter.transform.TransformDirection(n));
 			}
 			
 			foreach(Vector2 uv in meshFilter.mesh.uv)

@@ -65,6 +65,8 @@ public class SceneTests
 			for (int i = 0; i < 2; i++)
 			{
 				GameObject part = Levels.Obj("Part", merger.gameObject);
+				part.transform.localPosition = new Vector3(0, 0, 5 * i);
+				part.transform.localScale = Vector3.one * (i + 1);
 				Levels.Add<MeshFilter>(part, f => f.mesh = Triangle());
 				Levels.Add<MeshRenderer>(part, r => r.material = new Material("Part"));
 			}
@@ -75,6 +77,7 @@ public class SceneTests
 		merger.Merge();
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles);
 		Assert.Equal(6, merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.vertexCount);
+		Assert.Equal("(0.0, 0.0, 5.0) (2.0, 0.0, 5.0) (0.0, 2.0, 5.0)", string.Join(" ", merger.GetComponent<SkinnedMeshRenderer>().sharedMesh.vertices.Skip(3)));
 		Assert.All(merger.GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
 	}
 
