@@ -150,8 +150,6 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("HitA4ColorsDoor: " + colorForDoor.color + "     balll color: " + Ball.manager.ballColor); 
 
-        // When the step is not run, this falls into the wrong-colour branch, so a sound can still
-        // play after game over.
         if (step == STEPS.run && colorForDoor && colorForDoor.color== Ball.manager.ballColor)
         {
             if (ShieldJauge.manager.ShieldValue < 1)
@@ -161,7 +159,7 @@ public class GameManager : MonoBehaviour
                 
             }
         }
-        else{
+        else if (step == STEPS.run){
             // you hit the wrong color
             if (ShieldJauge.manager.ShieldValue < 1)
             {
@@ -264,8 +262,8 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("Back Button has been hit");
 
-        // Each back press creates a new menu and drops the reference to the previous one.
-        menuInGame = Instantiate<GameObject>(menuInGamePrefab) as GameObject;
+        if (!isMenuDisplayed)
+            menuInGame = Instantiate<GameObject>(menuInGamePrefab) as GameObject;
     }
     #endregion
 }
