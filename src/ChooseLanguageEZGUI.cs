@@ -50,9 +50,8 @@ public class ChooseLanguageEZGUI : MonoBehaviour
 		this.DisplayWaitMsg();
 		
 		// Only the children of this object are destroyed, so this script stays alive for the
-		// pending Invoke calls.
+		// pending Invoke call.
 		this.DestroyGUI();
-		this.Invoke("GoToNextLevel", 0.1f);
 	}
 
 

@@ -48,9 +48,7 @@ public class GameVersion : MonoBehaviour {
        }
        else
        {
-           // Unlike the other managers, this destroys the existing instance, not itself, and does
-           // not register the new one.
-           Destroy(GameVersion.manager.gameObject);
+           Destroy(gameObject);
        }
     }
 }

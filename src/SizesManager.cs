@@ -95,14 +95,13 @@ public class SizesManager : MonoBehaviour
         }
     }	// Use this for initialization
 	void Start () {
-        // Start and Update reassign manager every frame, overriding the singleton check in Awake.
-        manager = this;
+        if (!manager) manager = this;
 	
 	}
 	
 	// Update is called once per frame
 	void Update () {
 
-        manager = this;
+        if (!manager) manager = this;
 	}
 }
