@@ -24,6 +24,7 @@ public class FadeAway : MonoBehaviour
 	public void ResetMaterialAlpha()
 	{
 		alpha = 1f;
+		enabled = true;
 
 		SetMaterial(alpha);
 	}
@@ -43,6 +44,7 @@ public class FadeAway : MonoBehaviour
 
 		if (alpha == 0)
 		{
+			enabled = false;
 			if (onFadeAwayOver != null)
 				onFadeAwayOver();				// Trigger "fade over" event
 		}

@@ -10,7 +10,7 @@ public class GamePicture : MonoBehaviour {
         // asset.
         if (pixRenderer && picture)
         {
-            Material mtr = new Material(pixRenderer.material);
+            Material mtr = new Material(pixRenderer.sharedMaterial);
             mtr.mainTexture = picture;
             pixRenderer.material = mtr;
         }
