@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -104,7 +105,7 @@ public abstract class Ad : MonoBehaviour
 			{ 
 				float val = defaultDisplayTime;
 				// The default is kept when the key is absent or its text does not parse.
-				if (dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], out val))
+				if (dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 					val = defaultDisplayTime;
 				
 				return val;
@@ -117,7 +118,7 @@ public abstract class Ad : MonoBehaviour
 				// -1 means the server gave no delay. AdManager then uses timeNextAttemptWhenError
 				// instead.
 				float val = -1;
-				if (dicoAd.ContainsKey("NxtAdTime") && !float.TryParse(dicoAd["NxtAdTime"], out val))
+				if (dicoAd.ContainsKey("NxtAdTime") && !float.TryParse(dicoAd["NxtAdTime"], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 					val = -1;
 				
 				return val;
@@ -161,7 +162,7 @@ public abstract class Ad : MonoBehaviour
 			get
 			{
 				float val = defaultMaxScale;
-				if (dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], out val))
+				if (dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 					val = defaultMaxScale;
 				
 				return val;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class Intersticiel : MonoBehaviour {
 
@@ -91,14 +92,14 @@ public class Intersticiel : MonoBehaviour {
 			step = STEP.ok;
 			
 			float maxScale = defaultMaxScale;
-			if(dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], out maxScale))
+			if(dicoAd.ContainsKey("MaxScale") && !float.TryParse(dicoAd["MaxScale"], NumberStyles.Float, CultureInfo.InvariantCulture, out maxScale))
 			{
 				maxScale = defaultMaxScale;
 			}			
 			pixRect = ComputeRect(pixAD.width, pixAD.height, maxScale);
 			
 			float dispTime = defaultDisplayTime;
-			if(dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], out dispTime))
+			if(dicoAd.ContainsKey("DispTime") && !float.TryParse(dicoAd["DispTime"], NumberStyles.Float, CultureInfo.InvariantCulture, out dispTime))
 			{
 				dispTime = defaultDisplayTime;
 			}
