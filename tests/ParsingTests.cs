@@ -29,7 +29,9 @@ public class ParsingTests
 		Assert.Throws<Exception>(() => new XmlDocument().LoadXml(" <ROOT/>"));
 		// A value in single quotes is not read, and the parse goes on.
 		XmlDocument quoted = new XmlDocument();
-		Assert.True(System.Threading.Tasks.Task.Run(() => quoted.LoadXml("<ROOT a='1'><LEAF>text</LEAF></ROOT>")).Wait(5000));
+		System.Threading.Thread parse = new System.Threading.Thread(() => quoted.LoadXml("<ROOT a='1'><LEAF>text</LEAF></ROOT>")) { IsBackground = true };
+		parse.Start();
+		Assert.True(parse.Join(5000));
 		Assert.Equal("text", quoted.FirstChild["LEAF"].Text);
 	}
 
