@@ -86,13 +86,13 @@ public abstract class Ad : MonoBehaviour
 		/// </summary>
 		public Rect GetPartialRect(float part)
 		{
-			float partFinal = (float)Mathf.Clamp01(part);
+			float partFinal = Mathf.Clamp01(part);
 			Rect rect = pixRect;
 			float w = (1f - partFinal) * pixRect.width;
 			float h = (1f - partFinal) * pixRect.height;
-			rect.x		= (float)(pixRect.x + w / 2);
+			rect.x		= pixRect.x + w / 2;
 			rect.width 	= pixRect.width - w;
-			rect.y		= (float)(pixRect.y + h / 2);
+			rect.y		= pixRect.y + h / 2;
 			rect.height	= pixRect.height - h;
 			return rect;
 		}
@@ -285,8 +285,7 @@ public abstract class Ad : MonoBehaviour
 	{
 		Debug.Log(name + " " + str);
 
-		AdManager manager = AdManager.manager;
-		manager.DebugString += "\n" + name + " " + str;
+		AdManager.manager.DebugString += "\n" + name + " " + str;
 	}
 	
 	void Start()
@@ -400,37 +399,37 @@ public abstract class Ad : MonoBehaviour
 		
 		float	finalScaleFactor;
 		// A zero pixel width or height would divide by zero here.
-		finalScaleFactor = Mathf.Min(maxScale, Mathf.Min(((float)absRect.width / (float)pixWidth), ((float)absRect.height / (float)pixHeight)));
+		finalScaleFactor = Mathf.Min(maxScale, Mathf.Min(absRect.width / pixWidth, absRect.height / pixHeight));
 
 		Rect	rect = new Rect();
 		switch (placement)
 		{
 			case PLACEMENT.CENTER:
-				rect = new Rect((float)absRect.x + (float)(absRect.width - finalScaleFactor * pixWidth) / 2, (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight) / 2, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth) / 2, absRect.y + (absRect.height - finalScaleFactor * pixHeight) / 2, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.MIDDLE_LEFT:
-				rect = new Rect((float)absRect.x, (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight) / 2, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x, absRect.y + (absRect.height - finalScaleFactor * pixHeight) / 2, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.MIDDLE_RIGHT:
-				rect = new Rect((float)absRect.x + (absRect.width - (float)finalScaleFactor * pixWidth), (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight) / 2, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth), absRect.y + (absRect.height - finalScaleFactor * pixHeight) / 2, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.BOTTOM_CENTER:
-				rect = new Rect((float)absRect.x + (float)(absRect.width - finalScaleFactor * pixWidth) / 2, (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight), (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth) / 2, absRect.y + (absRect.height - finalScaleFactor * pixHeight), pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.BOTTOM_LEFT:
-				rect = new Rect((float)absRect.x, (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight), (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x, absRect.y + (absRect.height - finalScaleFactor * pixHeight), pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.BOTTOM_RIGHT:
-				rect = new Rect((float)absRect.x + (absRect.width - (float)finalScaleFactor * pixWidth), (float)absRect.y + (float)(absRect.height - finalScaleFactor * pixHeight), (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth), absRect.y + (absRect.height - finalScaleFactor * pixHeight), pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.TOP_CENTER:
-				rect = new Rect((float)absRect.x + (float)(absRect.width - finalScaleFactor * pixWidth) / 2, (float)absRect.y, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth) / 2, absRect.y, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.TOP_LEFT:
-				rect = new Rect((float)absRect.x, (float)absRect.y, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x, absRect.y, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 			case PLACEMENT.TOP_RIGHT:
-				rect = new Rect((float)absRect.x + (absRect.width - (float)finalScaleFactor * pixWidth), (float)absRect.y, (float)pixWidth * (float)finalScaleFactor, (float)pixHeight * (float)finalScaleFactor);
+				rect = new Rect(absRect.x + (absRect.width - finalScaleFactor * pixWidth), absRect.y, pixWidth * finalScaleFactor, pixHeight * finalScaleFactor);
 				break;
 		}
 		return rect;

@@ -62,14 +62,13 @@ public class Appsteur : MonoBehaviour
 	
 	private string urlencode (string input)
 	{
-		string TmpMUIDBase64 = input; // Tempory Based64 for URL
 		string[] _toEncode = new string[] {";", "/", "?", ":", "@", "&", "=", "+", "$", ",", "[", "]", "#", "!", "'", "(", ")", "*"}; // List of string to replace
 		string[] _EncodeBy = new string[] {"%3B", "%2F", "%3F", "%3A", "%40", "%26", "%3D", "%2B", "%24", "%2C", "%5B", "%5D", "%23", "%21", "%27", "%28", "%29", "%2A"};
 		for(int i = 0 ; i < _toEncode.Length; i++) // Convert URL adresse
 		{
-			TmpMUIDBase64 = TmpMUIDBase64.Replace(_toEncode[i], _EncodeBy[i]);
+			input = input.Replace(_toEncode[i], _EncodeBy[i]);
 		}
-		return TmpMUIDBase64;
+		return input;
 	}
 	
 	public  string getMd5Hash(string key,string input) { 

@@ -36,8 +36,7 @@ public class CatalogManager : MonoBehaviour {
 	
 	public string appDocumentsFolder{
 		get{
-			string path=string.Empty;
-			path=Application.persistentDataPath;
+			string path=Application.persistentDataPath;
 			
 			UnityEngine.Debug.Log("Application.persistentDataPath: "+path);
 			return path;

@@ -100,8 +100,6 @@ public class GameManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-       int ambiance = PlayerPrefs.GetInt("AMBIANCE");
-
        DoorsPattern.manager.start();
        Tunnel.manager.start();  
        CruiseOnPath.manager.start();
@@ -133,7 +131,7 @@ public class GameManager : MonoBehaviour
         lastTimeHitACoin = 0;
 
         // The extra second means a full-length display shows maxGameDuration after the first tick.
-        gameTimer = (float) maxGameDuration +1;
+        gameTimer = maxGameDuration +1;
     }
 
     void HitADoor()
@@ -202,8 +200,7 @@ public class GameManager : MonoBehaviour
              gameTimer += additionalTime;
              Debug.Log("HITXTRATIME");
 
-             GameObject textSin;
-             textSin = Instantiate<GameObject>(textSinPrefab) as GameObject;
+             GameObject textSin = Instantiate(textSinPrefab) as GameObject;
              textSin.transform.localEulerAngles = Vector3.zero;
              textSin.GetComponent<ScoreCoef>().text = "Extra Time";
 
@@ -263,7 +260,7 @@ public class GameManager : MonoBehaviour
         Debug.Log("Back Button has been hit");
 
         if (!isMenuDisplayed)
-            menuInGame = Instantiate<GameObject>(menuInGamePrefab) as GameObject;
+            menuInGame = Instantiate(menuInGamePrefab) as GameObject;
     }
     #endregion
 }

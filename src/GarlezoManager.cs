@@ -537,7 +537,6 @@ public class GarlezoManager : MonoBehaviour
 			PlayersManager.manager.currentPlayerLatestScore, (int)GameManager.manager.elapsedTime, DateTime.UtcNow,
 			GameManager.manager.mode, ((PlayersManager.GAMEDIFFICULTY)PlayerPrefs.GetInt("DIFFICULTY")).ToString());
 		
-		string urlGarlezoScoreRequest = this.urlGarlezoScoreRequest;
 		if (!string.IsNullOrEmpty(urlGarlezoScoreRequest))
 		{
 			// Instantiate the prefab

@@ -49,7 +49,6 @@ public class Intersticiel : MonoBehaviour {
 		int width = bytes[6] + (bytes[7] << 8);
 		int height = bytes[8] + (bytes[9] << 8);
 		int bytes10 = bytes[10];
-		int bytes11 = bytes[11];
 		bool globalColorTable = (bytes10 & Convert.ToByte("101", 2)) != 0;
 		int colorDepth = (int)Mathf.Pow(2, bytes10 >> 4 & 7);
 		bool colorTableSorted = (bytes10 & 1) != 0;

@@ -144,7 +144,7 @@ public class LANG : MonoBehaviour
 	{
 		if(manager == this)
 		{
-			GameObject o = GameObject.Instantiate(this.chooseLanguage) as GameObject;
+			Instantiate(this.chooseLanguage);
 		}
 	}
 }

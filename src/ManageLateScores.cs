@@ -62,7 +62,6 @@ public class ManageLateScores : MonoBehaviour {
 
 	public void SendLateScores()
 	{
-		int n = 0;
 		if (GarlezoManager.manager.urlGarlezoScoreRequest.Length != 0)
 		{
 			for(int i=0;i<this.nSlots;i++)
@@ -72,7 +71,6 @@ public class ManageLateScores : MonoBehaviour {
 					GameObject goSendLateScore = Instantiate(SendLateScoreGarlezoRequestPrefab) as GameObject;
 					(goSendLateScore.GetComponent(typeof(SendLateScoreGarlezoRequest)) as SendLateScoreGarlezoRequest).url = GarlezoManager.manager.urlGarlezoScoreRequest + PlayerPrefs.GetString(GarlezoManager.manager.LateScoreKeyName + i.ToString());
 					(goSendLateScore.GetComponent(typeof(SendLateScoreGarlezoRequest)) as SendLateScoreGarlezoRequest).nSlot = i;
-					n++;
 				}
 			}
 		}

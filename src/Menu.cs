@@ -141,7 +141,7 @@ public class Menu : MonoBehaviour
 		if( sortedScores != null ){		
 			foreach( PlayersManager.PlayerScore s in sortedScores )
 			{
-				UIListItem item = listScores.CreateItem( scoresListItemPrefab, s.name + " " + s.score.ToString() )  as UIListItem;
+				listScores.CreateItem( scoresListItemPrefab, s.name + " " + s.score.ToString() );
 			}
 		}
 		listScores.ScrollListTo( 1 );
@@ -179,7 +179,7 @@ public class Menu : MonoBehaviour
 	void Start()
 	{
 		iPhoneSettings.screenCanDarken = false;
-		GameObject ballForGUI = Instantiate( Resources.Load(ballForGUIPrefabName) as GameObject ) as GameObject;
+		Instantiate( Resources.Load(ballForGUIPrefabName) );
 		
 		InitPlayersList();
 		Invoke( "BringMainPanelIn", 0.1f );

@@ -50,9 +50,6 @@ public class MeshMerger : MonoBehaviour {
 		int tranCount = 0;
 		int uvCount = 0;
 		
-		int cnt = 0;
-
-		
 		foreach(MeshFilter meshFilter in meshFilters)
 		{
 			
@@ -78,8 +75,6 @@ public class MeshMerger : MonoBehaviour {
 			{
 				uvs[uvCount++] = uv;
 			}
-			
-			cnt++;
 			
 			MeshRenderer meshRenderer = meshFilter.gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
 			// Hidden so that only the merged mesh is drawn.

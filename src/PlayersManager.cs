@@ -59,12 +59,12 @@ public class PlayersManager : MonoBehaviour
 		get
 		{
 			string str = string.Empty;
-			switch(PlayerPrefs.GetInt("DIFFICULTY"))
+			switch((GAMEDIFFICULTY)PlayerPrefs.GetInt("DIFFICULTY"))
 			{
-				case 0: str = string.Empty; break;
-				case 1: str = LANG.manager.TEXT("EASY"); break;
-				case 2: str = LANG.manager.TEXT("MEDIUM"); break;
-				case 3: str = LANG.manager.TEXT("HARD"); break;
+				case GAMEDIFFICULTY.none: str = string.Empty; break;
+				case GAMEDIFFICULTY.easy: str = LANG.manager.TEXT("EASY"); break;
+				case GAMEDIFFICULTY.medium: str = LANG.manager.TEXT("MEDIUM"); break;
+				case GAMEDIFFICULTY.hard: str = LANG.manager.TEXT("HARD"); break;
 			}
 		
 			return str;

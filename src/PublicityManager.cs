@@ -38,7 +38,7 @@ public class PublicityManager : MonoBehaviour
 			if(wwwMain.assetBundle)
 			{
 				dicoBundles.Add(bundleName, wwwMain.assetBundle);
-				GameObject pub = Instantiate(wwwMain.assetBundle.mainAsset as GameObject) as GameObject;
+				Instantiate(wwwMain.assetBundle.mainAsset);
 				Debug.Log("LoadTextureFromFile OK");
 			}
 		}

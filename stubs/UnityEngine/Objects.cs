@@ -31,7 +31,6 @@ namespace UnityEngine
 		public override string ToString() { return name; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
 		public static void DontDestroyOnLoad(Object obj) { GameObject go = obj as GameObject ?? (obj as Component)?.gameObject; if (go) go.persistent = true; }
