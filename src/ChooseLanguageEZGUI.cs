@@ -36,8 +36,8 @@ public class ChooseLanguageEZGUI : MonoBehaviour
 		SpriteText labelSpriteText = label.GetComponent<SpriteText>();
 		labelSpriteText.Text = LANG.manager.TEXT("OPENING_GAME")+" "+LANG.manager.TEXT("PLEASE_WAIT");
 		
-		DestroyGOWhenLevelLoaded dglwl = label.AddComponent<DestroyGOWhenLevelLoaded>();
-		dglwl.loadedLevel = 2;
+		DestroyGOWhenLevelLoaded destroyGOWhenLevelLoaded = label.AddComponent<DestroyGOWhenLevelLoaded>();
+		destroyGOWhenLevelLoaded.loadedLevel = 2;
 		this.Invoke("GoToNextLevel", 0.1f);
 		DontDestroyOnLoad(label);
 	}

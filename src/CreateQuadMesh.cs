@@ -52,8 +52,8 @@ public class CreateQuadMesh : MonoBehaviour
 		msh.triangles = tris;
 		msh.uv = uvs;
 				
-		MeshFilter sgo = GetComponent<MeshFilter>();
-		sgo.mesh = msh;
+		MeshFilter meshFilter = GetComponent<MeshFilter>();
+		meshFilter.mesh = msh;
 	}
 	
 	// Use this for initialization

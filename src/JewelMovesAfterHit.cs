@@ -35,9 +35,9 @@ public class JewelMovesAfterHit : MonoBehaviour
 		
 		// The path is fetched from the parent before detaching; without a TunnelElement parent the
 		// previous array is kept.
-		TunnelElement tE = transform.parent.GetComponent<TunnelElement>();
-		if( tE ){
-			spineNextTunnelElmt = Tunnel.manager.GetNextTunnelElementsSpine(tE,2);
+		TunnelElement tunnelElmt = transform.parent.GetComponent<TunnelElement>();
+		if( tunnelElmt ){
+			spineNextTunnelElmt = Tunnel.manager.GetNextTunnelElementsSpine(tunnelElmt,2);
 			// The flight starts at spine point 5 rather than at the first.
 			indexPath = 5;
 		}

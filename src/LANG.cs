@@ -16,11 +16,11 @@ public class LANG : MonoBehaviour
 		langChosenByUser
 	}
 	
-	private char[] specials3 = { 'à', 'â', 'ç', 'é', 'è', 'ê', 'ë', 'î', 'ï', 'ô', 'û', 'ü', 'ÿ' };
+	private char[] specials = { 'à', 'â', 'ç', 'é', 'è', 'ê', 'ë', 'î', 'ï', 'ô', 'û', 'ü', 'ÿ' };
 	/// <summary>
-	/// Index-for-index partner of specials3, so both arrays must keep the same length and order.
+	/// Index-for-index partner of specials, so both arrays must keep the same length and order.
 	/// </summary>
-	private char[] corrections3 = { 'a', 'a', 'c', 'e', 'e', 'e', 'e', 'i', 'i', 'o', 'u', 'u', 'y' };
+	private char[] corrections = { 'a', 'a', 'c', 'e', 'e', 'e', 'e', 'i', 'i', 'o', 'u', 'u', 'y' };
 	
 	public BEHAVIOR behavior;
 	[HideInInspector]
@@ -60,8 +60,8 @@ public class LANG : MonoBehaviour
 	
 	public string RemoveSpecialCharacters(string text)
 	{
-		for(int i = 0; i < this.specials3.Length; i++)
-			text = text.Replace(this.specials3[i], this.corrections3[i]);
+		for(int i = 0; i < this.specials.Length; i++)
+			text = text.Replace(this.specials[i], this.corrections[i]);
 			
 		return text;
 	}

@@ -112,29 +112,29 @@ public class Menu : MonoBehaviour
 	{
 		listScores.ClearList( true );
 		
-		List<PlayersManager.PlayerScore> lPS = new List<PlayersManager.PlayerScore>();
+		List<PlayersManager.PlayerScore> scores = new List<PlayersManager.PlayerScore>();
 		// Slots 0 to 9 are read; empty ones are skipped.
 		for( int i =0; i<10; i++ )
 		{
 			string s = GarlezoManager.manager.GetInfoGarlezo(i);
 			if( !string.IsNullOrEmpty(s) ){
 				// Each entry is "name|score" and the score part must parse as an integer.
-				string[] n = s.Split('|');
-				PlayersManager.PlayerScore ps = new PlayersManager.PlayerScore( n[0] + " (K)", int.Parse(n[1]) );
-				lPS.Add( ps ); 
+				string[] entry = s.Split('|');
+				PlayersManager.PlayerScore ps = new PlayersManager.PlayerScore( entry[0] + " (K)", int.Parse(entry[1]) );
+				scores.Add( ps ); 
 			}
 		}
 	
-		PlayersManager.PlayerScore[] pS = PlayersManager.manager.bestScoresStructs;
-		foreach( PlayersManager.PlayerScore p in pS )
+		PlayersManager.PlayerScore[] bestScores = PlayersManager.manager.bestScoresStructs;
+		foreach( PlayersManager.PlayerScore p in bestScores )
 		{
 			// Copied into new PlayerScore values before merging.
 			PlayersManager.PlayerScore ps = new PlayersManager.PlayerScore( p.name, p.score );
-			lPS.Add( ps ); 
+			scores.Add( ps ); 
 		}
 		
 		// A single descending sort merges both sources, so remote and local scores interleave.
-		var sortedScores =  from item in lPS
+		var sortedScores =  from item in scores
 							orderby item.score descending
 							select item;
 		

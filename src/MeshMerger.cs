@@ -47,7 +47,7 @@ public class MeshMerger : MonoBehaviour {
 		
 		int vertCount = 0;
 		int normalCount = 0;
-		int tranCount = 0;
+		int triCount = 0;
 		int uvCount = 0;
 		
 		foreach(MeshFilter meshFilter in meshFilters)
@@ -58,7 +58,7 @@ public class MeshMerger : MonoBehaviour {
 				// Indices are shifted by the vertices already copied: if the first mesh had 24
 				// vertices, index 0 of the second becomes 24. This loop must run before the vertex
 				// copy, which advances vertCount.
-				triangles[tranCount++] = t + vertCount;
+				triangles[triCount++] = t + vertCount;
 			}
 			
 			foreach(Vector3 v in meshFilter.mesh.vertices)

@@ -11,7 +11,7 @@ using System.Linq;
 public class ObjectRecycler : MonoBehaviour
 {
 	public delegate void ObjectRecyclerChangedEventHandler(int available, int total);
-	public event ObjectRecyclerChangedEventHandler onObjectRecylerChanged; 
+	public event ObjectRecyclerChangedEventHandler onObjectRecyclerChanged; 
 	
 	private List<GameObject> objectList = null;
 	
@@ -42,21 +42,21 @@ public class ObjectRecycler : MonoBehaviour
 	
 	private void InfoChangedEvent()
 	{
-		if( onObjectRecylerChanged != null ){
-			var availableCount =  from item in objectList
+		if( onObjectRecyclerChanged != null ){
+			var availableObjects =  from item in objectList
 										where item.active == false
 											select item;
-			onObjectRecylerChanged( availableCount.Count(), objectList.Count );
+			onObjectRecyclerChanged( availableObjects.Count(), objectList.Count );
 		}
 	}
 	
 	public GameObject NextFree
 	{
 		get{
-			var firstActive =  from item in objectList
+			var freeObjects =  from item in objectList
 									where item.active == false
 										select item;
-			GameObject go = firstActive.FirstOrDefault<GameObject>();
+			GameObject go = freeObjects.FirstOrDefault<GameObject>();
 			// The pool grows by one whenever every instance is active, with no upper limit.
 			if( go == null ){
 				go = Instantiate( prefabToRecycle ) as GameObject;
@@ -78,8 +78,8 @@ public class ObjectRecycler : MonoBehaviour
 		}
 	}
 	
-	public void FreeObject( GameObject objectTorFree )
+	public void FreeObject( GameObject objectToFree )
 	{
-		objectTorFree.gameObject.SetActiveRecursively( false );
+		objectToFree.gameObject.SetActiveRecursively( false );
 	}
 }
